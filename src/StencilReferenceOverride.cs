@@ -1,0 +1,6 @@
+using DWTD4;
+using UnityEngine;
+
+public class StencilReferenceOverride : MonoBehaviour
+{
+}
