@@ -310,7 +310,7 @@ public class PNL_DrawIn : MonoBehaviour
     eorFinished = false;
     rating = GetCurrentRating();
     ratingIndex = (int)rating;
-    bool failed = rating == DrawIn.Rating.Zero || rating == DrawIn.Rating.TooLong;
+    bool failed = rating == DrawIn.Rating.TooShort || rating == DrawIn.Rating.TooLong;
     // Coins pay only the increase over the best rating already held; replaying at or below it
     // earns zero.
     int coins = failed? 0 : Mathf.Max(0, DrawIn.Inst.coinsPerStar[ratingIndex] - DrawIn.Inst.coinsPerStar[DrawIn.Inst.CurrentStarRating]);

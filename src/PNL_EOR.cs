@@ -578,7 +578,7 @@ public class PNL_EOR : MonoBehaviour
         {
             DWTD4.Game.Inst.CurrentLevelIndex = DWTD4.Game.PrevNormalLevel;
         }
-        PanelManager.Instance.SwitchToScreen(PanelID.EOR, DWTD4.Game.IsInDailyChallenge ? PanelID.DailyChallenge : PanelID.Seasons);
+        PanelManager.Instance.SwitchToScreen(PanelID.EOR, DWTD4.Game.IsInDailyChallenge ? PanelID.DailyChallenges : PanelID.SeasonSelect);
         DWTD4.Game.IsInDailyChallenge = false;
         RemoveCurrentLevel(true);
     }

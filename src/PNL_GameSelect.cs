@@ -102,7 +102,7 @@ public class PNL_GameSelect : MonoBehaviour
         if (showCalendar)
         {
             Debug.Log("Pending Calendar popup logic");
-            if (DWTD4.Game.Inst.GetStarRating() != 0)
+            if (DWTD4.Game.Inst.GetStarRating(0, 0, 0) != 0)
             {
                 UI_AdventCalendar.instance.CheckForShowOnLaunch();
             }

@@ -68,7 +68,7 @@ public class PNL_Jackpot : MonoBehaviour
             currentMultis.RemoveAt(0);
         // The spin is rolled only when the reward video completes. Both callbacks unpause audio,
         // since the ad pauses it either way.
-        ValvalioHub.ShowRewardVideo(() =>
+        AppicHub.ShowRewardVideo(() =>
         {
             AudioController.UnpauseAll();
             currentMulti = EdUtils.GetWeightedRandomItem(currentMultis);

@@ -88,7 +88,7 @@ public class PNL_LevelSelect : MonoBehaviour
 
     public void BtnManuallyUnlock()
     {
-        ValvalioHub.ShowRewardVideo(() =>
+        AppicHub.ShowRewardVideo(() =>
         {
             Game.Inst.ManuallyUnlockCurrentSketchbook();
             UpdateLevels();

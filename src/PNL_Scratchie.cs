@@ -344,7 +344,7 @@ public class PNL_Scratchie : MonoBehaviour
     {
         // Stops the ad countdown so it cannot call BtnNextLevel while the video is playing.
         StopAllCoroutines();
-        ValvalioHub.ShowRewardVideo(() =>
+        AppicHub.ShowRewardVideo(() =>
         {
             AudioController.UnpauseAll(0);
             watchAdsButton.SetActive(false);

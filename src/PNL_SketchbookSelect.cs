@@ -165,7 +165,7 @@ public class PNL_SketchbookSelect : MonoBehaviour
 
     public void BtnManuallyUnlock()
     {
-        ValvalioHub.ShowRewardVideo(() =>
+        AppicHub.ShowRewardVideo(() =>
         {
             Game.Inst.ManuallyUnlockCurrentSketchbook();
             Refresh();

@@ -36,13 +36,13 @@ public class ScratchieDefinition : PooledObject
     /// </summary>
     public int Init(int numElements, List<PNL_Scratchie.RewardDefinition> rewardDefinitions)
     {
-        CurrentLayoutIndex = ZennoNix.GetRandomIndex(layouts);
+        CurrentLayoutIndex = EdUtils.GetRandomIndex(layouts);
         for (int i = 0; i < layouts.Length; i++)
         {
             layouts[i].SetActive(i == CurrentLayoutIndex);
         }
 
-        ScratchieObjectSpawner[] layoutSpawnersShuffled = ZennoNix.Shuffled(layouts[CurrentLayoutIndex].GetComponentsInChildren<ScratchieObjectSpawner>());
+        ScratchieObjectSpawner[] layoutSpawnersShuffled = EdUtils.Shuffled(layouts[CurrentLayoutIndex].GetComponentsInChildren<ScratchieObjectSpawner>());
 
         HashSet<Sprite> usedSprites = new HashSet<Sprite>();
         CurrentSpawners.Clear();

@@ -120,22 +120,22 @@ public class ScratchieMask : MonoBehaviour
                     // A vector scratchRadius long along the stroke. Turned by ±90 degrees, it
                     // gives the two edges of a quad that is 2 × scratchRadius wide.
                     Vector2 rotationVec = (mousePos - lastScratchPos).normalized * (PNL_Scratchie.Inst.scratchRadius * PNL_Scratchie.Inst.textureSizeMultiplier);
-                    Vector2 rightSide = ZennoNix.Rotated(rotationVec, 90);
-                    Vector2 leftSide = ZennoNix.Rotated(rotationVec, -90);
+                    Vector2 rightSide = EdUtils.Rotated(rotationVec, 90);
+                    Vector2 leftSide = EdUtils.Rotated(rotationVec, -90);
                     if (firstScratchFrame)
                     {
                         PNL_Scratchie.timerRunning = true;
                         AudioController.Play("Line_Draw_Start");
                         AudioController.Play("Line_Draw_Lp");
-                        Rasteriser.DrawTriangle(ZennoNix.ToVec2Int(lastScratchPos + rightSide), ZennoNix.ToVec2Int(lastScratchPos + leftSide), ZennoNix.ToVec2Int(mousePos + leftSide), Color.clear);
-                        Rasteriser.DrawTriangle(ZennoNix.ToVec2Int(mousePos + leftSide), ZennoNix.ToVec2Int(mousePos + rightSide), ZennoNix.ToVec2Int(lastScratchPos + rightSide), Color.clear);
+                        Rasteriser.DrawTriangle(EdUtils.ToVec2Int(lastScratchPos + rightSide), EdUtils.ToVec2Int(lastScratchPos + leftSide), EdUtils.ToVec2Int(mousePos + leftSide), Color.clear);
+                        Rasteriser.DrawTriangle(EdUtils.ToVec2Int(mousePos + leftSide), EdUtils.ToVec2Int(mousePos + rightSide), EdUtils.ToVec2Int(lastScratchPos + rightSide), Color.clear);
                     }
                     else
                     {
                         // Starts from the previous segment's edge points so consecutive quads join
                         // without gaps at the joints.
-                        Rasteriser.DrawTriangle(ZennoNix.ToVec2Int(lastScratchSideA), ZennoNix.ToVec2Int(lastScratchSideB), ZennoNix.ToVec2Int(mousePos + leftSide), Color.clear);
-                        Rasteriser.DrawTriangle(ZennoNix.ToVec2Int(mousePos + leftSide), ZennoNix.ToVec2Int(mousePos + rightSide), ZennoNix.ToVec2Int(lastScratchSideA), Color.clear);
+                        Rasteriser.DrawTriangle(EdUtils.ToVec2Int(lastScratchSideA), EdUtils.ToVec2Int(lastScratchSideB), EdUtils.ToVec2Int(mousePos + leftSide), Color.clear);
+                        Rasteriser.DrawTriangle(EdUtils.ToVec2Int(mousePos + leftSide), EdUtils.ToVec2Int(mousePos + rightSide), EdUtils.ToVec2Int(lastScratchSideA), Color.clear);
                     }
                     firstScratchFrame = false;
                     lastScratchSideA = mousePos + rightSide;
@@ -192,7 +192,7 @@ public class ScratchieMask : MonoBehaviour
             {
                 Color initColor = initColors[i];
                 // Fades each surface graphic from its original alpha over revealFadeTime.
-                StartCoroutine(ZennoNix.TimerLoop(revealFadeTime, (t) => sso.color = ZennoNix.SetAlpha(initColor, initColor.a * t), true));
+                StartCoroutine(EdUtils.TimerLoop(revealFadeTime, (t) => sso.color = EdUtils.SetAlpha(initColor, initColor.a * t), true));
             }
         }
 

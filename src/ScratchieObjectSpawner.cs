@@ -54,7 +54,7 @@ public class ScratchieObjectSpawner : MonoBehaviour
     {
         // Only possibleSpawns[0] is ever read here and in SpawnObject, so the array must not be
         // empty.
-        Sprite[] sprites = ZennoNix.Shuffled(possibleSpawns[0].characterSprites);
+        Sprite[] sprites = EdUtils.Shuffled(possibleSpawns[0].characterSprites);
         for (int i = 0; i < sprites.Length; i++)
         {
             if (!usedSprites.Contains(sprites[i]))
@@ -70,7 +70,7 @@ public class ScratchieObjectSpawner : MonoBehaviour
         if (!rt) rt = (RectTransform)transform;
 
         // Picks a random point inside this spawner's rect, in the spawner's local space.
-        Vector2 pos = ZennoNix.GetRandomPointInside(rt.rect);
+        Vector2 pos = EdUtils.GetRandomPointInside(rt.rect);
 
         // GrowPool lets spawning go on when the pool is empty instead of failing.
         SpawnInstance = (UI_ScratchieObject) Pooling.Spawn(possibleSpawns[0].gameObject, rt, null, null, null, Pooling.OverflowAction.GrowPool);

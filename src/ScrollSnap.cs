@@ -33,7 +33,7 @@ public class ScrollSnap : MonoBehaviour, IBeginDragHandler, IEndDragHandler
     /// Must be called before drags do anything; every child of buttonHolder becomes an entry, so
     /// its order and count are fixed until the next Refresh.
     /// </summary>
-    public void Refresh(int _startAtIndex, Action<int> _onSelect, Action<int> _onDeselect)
+    public void Refresh(int _startAtIndex, Action<int> _onSelect, Action<int> _onDeselect = null)
     {
         onSelect = _onSelect;
         onDeselect = _onDeselect;

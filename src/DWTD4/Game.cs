@@ -582,7 +582,7 @@ namespace DWTD4
             return startIdx;
         }
 
-        public void StartRound(int _levelIndex, bool isDailyChallenge)
+        public void StartRound(int _levelIndex, bool isDailyChallenge = false)
         {
             // A scratch ticket collected on a level is kept only when the same level is restarted.
             if(CurrentLevelIndex != _levelIndex)
