@@ -133,7 +133,7 @@ public class AdManager : MonoBehaviour
         // The callback is stored only after the 0.2 s wait, and CheckRewardCr invokes it only if
         // giveReward has been set by then.
         onRewardedAdSuccess = _onSuccess;
-        AppicHub.ShowRewardVideo(() => { Inst.RewardedAdSuccessful(); AudioController.UnpauseAll(); }, () => { Inst.AdEnd(); AudioController.UnpauseAll(); });
+        AppicHub.ShowRewardVideo(() => { Inst.RewardedAdSuccessful(); Inst.AdEnd(); AudioController.UnpauseAll(); }, () => { Inst.AdEnd(); AudioController.UnpauseAll(); });
     }
 
     void RewardedAdSuccessful()

@@ -137,7 +137,7 @@ public class DrawnLine : PooledObject
     /// The collider is a trigger for the first frames so OnTriggerEnter2D can reject lines drawn
     /// into moving bodies before they collide solidly.
     /// </summary>
-    public void Finish(bool isHintLine)
+    public void Finish(bool isHintLine = false)
     {
         finishFrame                     = Time.frameCount;
 
@@ -270,7 +270,7 @@ public class DrawnLine : PooledObject
         initRot = this.transform.rotation;
     }
 
-    public void UpdateDecals(List<Vector3> _verts, bool respawnDecals)
+    public void UpdateDecals(List<Vector3> _verts, bool respawnDecals = false)
     {
         verts.CopyFrom(_verts);
         

@@ -1,3 +1,4 @@
+using DWTD4;
 using UnityEngine;
 
 public class PNL_MainMenu : MonoBehaviour

@@ -759,7 +759,7 @@ namespace DWTD4
                 // and at least 60 seconds since the last ad.
                 if(levelDeaths > 0 && Inst.CurrentSketchbookStartLevel + Inst.CurrentLevelIndex + 1 > 11 && m_IsShowInAdTime)
                 {
-                    AppicHub.ShowInterstitial("YOUR_INTERSTITIAL_PLACEMENT_ID", delegate
+                    AppicHub.ShowInterstitial("YOUR_INTERSTITIAL_PLACEMENT_ID", delegate ()
                     {
                         AudioController.UnpauseAll(0);
                         

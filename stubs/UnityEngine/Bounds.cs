@@ -1,0 +1,22 @@
+// Stand-in for the Unity engine's Bounds: an axis-aligned box from a centre and a size.
+namespace UnityEngine
+{
+    public struct Bounds
+    {
+        public Vector3 center;
+        public Vector3 size;
+
+        public Bounds(Vector3 center, Vector3 size)
+        {
+            this.center = center;
+            this.size = size;
+        }
+
+        public Vector3 extents { get { return size * 0.5f; } }
+
+        public override string ToString()
+        {
+            return "Center: " + center + ", Extents: " + extents;
+        }
+    }
+}

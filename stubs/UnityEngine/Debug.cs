@@ -1,0 +1,54 @@
+// Stand-in for the Unity engine's Debug: logs print to the console (and reach Engine.Logged).
+using System;
+
+namespace UnityEngine
+{
+    public static class Debug
+    {
+        public static void Log(object message)
+        {
+            Write(LogType.Log, message);
+        }
+
+        public static void Log(object message, Object context)
+        {
+            Write(LogType.Log, message);
+        }
+
+        public static void LogWarning(object message)
+        {
+            Write(LogType.Warning, message);
+        }
+
+        public static void LogError(object message)
+        {
+            Write(LogType.Error, message);
+        }
+
+        public static void LogError(object message, Object context)
+        {
+            Write(LogType.Error, message);
+        }
+
+        public static void LogException(Exception exception)
+        {
+            Write(LogType.Exception, exception);
+        }
+
+        static void Write(LogType type, object message)
+        {
+            string text = message == null ? "Null" : message.ToString();
+            Console.WriteLine(type == LogType.Log ? text : type + ": " + text);
+            Engine.Logged?.Invoke(type, text);
+        }
+    }
+
+    public enum LogType
+    {
+        Error,
+        Assert,
+        Warning,
+        Log,
+        Exception
+    }
+}

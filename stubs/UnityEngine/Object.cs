@@ -1,0 +1,194 @@
+// Stand-in for the Unity engine's Object (no native side): names, instance ids, the engine's null
+// semantics (a destroyed object equals null and is false), Instantiate, Destroy and the finders.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Object
+    {
+        static int nextId;
+
+        internal int instanceId;
+        internal int launch;
+        internal bool destroyed;
+        internal bool dying;
+
+        public Object()
+        {
+            NewIdentity();
+        }
+
+        internal void NewIdentity()
+        {
+            instanceId = ++nextId;
+            launch = Engine.Launches.Count;
+            destroyed = false;
+        }
+
+        public virtual string name { get; set; } = "";
+
+        // Objects of an earlier launch (before Engine.Reset) count as destroyed.
+        internal static bool Dead(Object o)
+        {
+            return o is null || o.destroyed || o.launch != Engine.Launches.Count;
+        }
+
+        public int GetInstanceID()
+        {
+            return instanceId;
+        }
+
+        public static bool operator ==(Object a, Object b)
+        {
+            bool aDead = Dead(a), bDead = Dead(b);
+            if (aDead || bDead)
+                return aDead && bDead;
+            return ReferenceEquals(a, b);
+        }
+
+        public static bool operator !=(Object a, Object b)
+        {
+            return !(a == b);
+        }
+
+        public static implicit operator bool(Object o)
+        {
+            return !Dead(o);
+        }
+
+        public override bool Equals(object other)
+        {
+            return other is Object o ? this == o : other == null && Dead(this);
+        }
+
+        public override int GetHashCode()
+        {
+            return instanceId;
+        }
+
+        public override string ToString()
+        {
+            return name + " (" + GetType().FullName + ")";
+        }
+
+        // A copy of an asset that is not a GameObject or a component (textures, materials, data).
+        internal Object CloneAsset()
+        {
+            Object copy;
+            if (this is ScriptableObject)
+            {
+                copy = (Object)Activator.CreateInstance(GetType(), true);
+            }
+            else
+            {
+                copy = (Object)MemberwiseClone();
+                copy.NewIdentity();
+            }
+            ObjectCloner.CopyFields(this, copy, new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance) { { this, copy } });
+            ObjectCloner.ApplyDefaults(copy);
+            copy.name = name + " (Clone)";
+            if (copy is ScriptableObject)
+            {
+                Engine.SendMessageTo(copy, "Awake");
+                Engine.SendMessageTo(copy, "OnEnable");
+            }
+            return copy;
+        }
+
+        static Object Clone(Object original, Transform parent, bool worldStays, Vector3? position, Quaternion? rotation)
+        {
+            if (Dead(original))
+                throw new ArgumentException("The Object you want to instantiate is null.");
+            if (original is GameObject go)
+                return ObjectCloner.CloneHierarchy(go, parent, worldStays, position, rotation, null);
+            if (original is Component c)
+                return ObjectCloner.CloneHierarchy(c.gameObject, parent, worldStays, position, rotation, c);
+            return original.CloneAsset();
+        }
+
+        public static Object Instantiate(Object original)
+        {
+            return Clone(original, null, false, null, null);
+        }
+
+        public static Object Instantiate(Object original, Transform parent)
+        {
+            return Clone(original, parent, false, null, null);
+        }
+
+        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
+        {
+            return Clone(original, parent, instantiateInWorldSpace, null, null);
+        }
+
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+        {
+            return Clone(original, null, false, position, rotation);
+        }
+
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
+        {
+            return Clone(original, parent, false, position, rotation);
+        }
+
+        public static T Instantiate<T>(T original) where T : Object
+        {
+            return (T)Clone(original, null, false, null, null);
+        }
+
+        public static T Instantiate<T>(T original, Transform parent) where T : Object
+        {
+            return (T)Clone(original, parent, false, null, null);
+        }
+
+        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
+        {
+            return (T)Clone(original, parent, worldPositionStays, null, null);
+        }
+
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+        {
+            return (T)Clone(original, null, false, position, rotation);
+        }
+
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
+        {
+            return (T)Clone(original, parent, false, position, rotation);
+        }
+
+        // Deferred to the end of the frame (after t seconds of game time).
+        public static void Destroy(Object obj, float t = 0f)
+        {
+            if (!Dead(obj))
+                Engine.pendingDestroys.Add((obj, Time.now + t));
+        }
+
+        public static void DestroyImmediate(Object obj)
+        {
+            Engine.DestroyNow(obj);
+        }
+
+        // There is only one scene, which never unloads.
+        public static void DontDestroyOnLoad(Object target)
+        {
+        }
+
+        public static T FindObjectOfType<T>() where T : Object
+        {
+            return (T)FindObjectOfType(typeof(T));
+        }
+
+        public static Object FindObjectOfType(Type type)
+        {
+            foreach (Component c in Engine.FindComponents(type, false))
+                return c;
+            return null;
+        }
+
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            return Engine.FindComponents(typeof(T), false).ConvertAll(c => (T)(Object)c).ToArray();
+        }
+    }
+}
