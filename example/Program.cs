@@ -2,7 +2,6 @@
 // frames at 60 per second and turns the commands typed on standard input into input for the game.
 using System;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using AppicPlay;
@@ -25,7 +24,7 @@ public static class Program
         }
 
         Engine.Reset();
-        Engine.SetPersistentDataPath(Path.GetFullPath(data));
+        Engine.SetPersistentDataPath(System.IO.Path.GetFullPath(data));
         Bootstrap.Load();
         Engine.RunSeconds(2f, FrameTime);
 

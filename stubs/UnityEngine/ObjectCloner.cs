@@ -48,7 +48,7 @@ namespace UnityEngine
                 return !inCollection && IsSerializableType(t.GetGenericArguments()[0], true);
             if (IsFramework(t) || t.IsInterface || t.IsAbstract || t.ContainsGenericParameters)
                 return false;
-            return IsStub(t) || (t.Attributes & TypeAttributes.Serializable) != 0;
+            return IsStub(t) || t.IsDefined(typeof(SerializableAttribute), false);
         }
 
         internal static FieldInfo[] Fields(Type type)
@@ -60,7 +60,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized)
+                    if (f.IsDefined(typeof(NonSerializedAttribute), false))
                         continue;
                     if (IsStub(t) || !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && IsSerializableType(f.FieldType, false))
                         list.Add(f);
