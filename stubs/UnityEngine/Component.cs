@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine's Component: a part of a GameObject, forwarding to its object.
-using System;
-
 namespace UnityEngine
 {
     public class Component : Object
@@ -32,16 +30,6 @@ namespace UnityEngine
             return go.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return go.GetComponent(type);
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return go.GetComponents<T>();
-        }
-
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             return go.GetComponentInChildren<T>(includeInactive);
@@ -57,19 +45,5 @@ namespace UnityEngine
             return go.GetComponentInParent<T>(includeInactive);
         }
 
-        public void SendMessage(string methodName)
-        {
-            go.SendMessage(methodName);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            go.SendMessage(methodName, value);
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            go.SendMessage(methodName, value, options);
-        }
-    }
+   }
 }

@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public sealed class Coroutine : YieldInstruction
     {
-        internal enum Wait { Frame, Seconds, Realtime, EndOfFrame, FixedUpdate, Routine }
+        internal enum Wait { Frame, Seconds, Realtime, EndOfFrame, Routine }
 
         internal MonoBehaviour owner;
         internal IEnumerator routine;

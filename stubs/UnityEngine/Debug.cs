@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Debug: logs print to the console (and reach Engine.Logged).
+// Stand-in for the Unity engine's Debug: logs print to the console.
 using System;
 
 namespace UnityEngine
@@ -10,22 +10,7 @@ namespace UnityEngine
             Write(LogType.Log, message);
         }
 
-        public static void Log(object message, Object context)
-        {
-            Write(LogType.Log, message);
-        }
-
-        public static void LogWarning(object message)
-        {
-            Write(LogType.Warning, message);
-        }
-
         public static void LogError(object message)
-        {
-            Write(LogType.Error, message);
-        }
-
-        public static void LogError(object message, Object context)
         {
             Write(LogType.Error, message);
         }
@@ -39,7 +24,6 @@ namespace UnityEngine
         {
             string text = message == null ? "Null" : message.ToString();
             Console.WriteLine(type == LogType.Log ? text : type + ": " + text);
-            Engine.Logged?.Invoke(type, text);
         }
     }
 

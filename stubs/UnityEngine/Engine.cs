@@ -23,18 +23,10 @@ namespace UnityEngine
             internal MethodInfo Awake, OnEnable, Start, Update, FixedUpdate, LateUpdate, OnGUI, OnDisable, OnDestroy;
         }
 
-        internal sealed class DelayedCall
-        {
-            internal MonoBehaviour owner;
-            internal string method;
-            internal double at;
-        }
-
         internal static List<Transform> roots = new List<Transform>();
         internal static List<Behaviour> behaviours = new List<Behaviour>();
         internal static List<Coroutine> coroutines = new List<Coroutine>();
         internal static List<(Object obj, double at)> pendingDestroys = new List<(Object, double)>();
-        internal static List<DelayedCall> invokes = new List<DelayedCall>();
         static Dictionary<(Type, string, int), MethodInfo> methodCache = new Dictionary<(Type, string, int), MethodInfo>();
         static Dictionary<Type, Messages> messageCache = new Dictionary<Type, Messages>();
         static GameObject validateRoot;
@@ -44,9 +36,6 @@ namespace UnityEngine
 
         /// <summary>URLs the game asked to open, in order.</summary>
         public static List<string> OpenedUrls { get; private set; } = new List<string>();
-
-        /// <summary>Raised for every Debug.Log*, after printing.</summary>
-        public static Action<LogType, string> Logged;
 
         // ---- Frames ----
 
@@ -74,7 +63,6 @@ namespace UnityEngine
                     {
                         Debug.LogException(e);
                     }
-                    RunCoroutines(Coroutine.Wait.FixedUpdate);
                 }
                 finally
                 {
@@ -84,7 +72,6 @@ namespace UnityEngine
             RunStarts();
             ForEachRunning(m => m.Update);
             RunCoroutines(Coroutine.Wait.Frame);
-            RunInvokes();
             ForEachRunning(m => m.LateUpdate);
             ForEachRunning(m => m.OnGUI);
             RunCoroutines(Coroutine.Wait.EndOfFrame);
@@ -130,18 +117,6 @@ namespace UnityEngine
                     if (m != null)
                         Call(b, m, null);
                 }
-            }
-        }
-
-        static void RunInvokes()
-        {
-            foreach (DelayedCall d in invokes.ToArray())
-            {
-                if (Time.now + 1e-6 < d.at)
-                    continue;
-                invokes.Remove(d);
-                if (d.owner)
-                    SendMessageTo(d.owner, d.method);
             }
         }
 
@@ -414,9 +389,6 @@ namespace UnityEngine
                 case WaitForEndOfFrame _:
                     co.wait = Coroutine.Wait.EndOfFrame;
                     break;
-                case WaitForFixedUpdate _:
-                    co.wait = Coroutine.Wait.FixedUpdate;
-                    break;
                 case Coroutine other:
                     WaitFor(co, other);
                     break;
@@ -456,7 +428,6 @@ namespace UnityEngine
                         ready = phase == Coroutine.Wait.Frame && later && Time.unscaledNow + 1e-6 >= co.until;
                         break;
                     case Coroutine.Wait.EndOfFrame:
-                    case Coroutine.Wait.FixedUpdate:
                         ready = phase == co.wait;
                         break;
                     case Coroutine.Wait.Routine:

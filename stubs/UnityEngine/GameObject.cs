@@ -11,10 +11,6 @@ namespace UnityEngine
         internal bool activeSelfFlag = true;
         internal bool activeInHierarchyFlag;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(name, true, false)
         {
         }
@@ -121,7 +117,7 @@ namespace UnityEngine
             return default(T);
         }
 
-        public Component GetComponent(Type type)
+        internal Component GetComponent(Type type)
         {
             foreach (Component c in components)
             {
@@ -129,17 +125,6 @@ namespace UnityEngine
                     return c;
             }
             return null;
-        }
-
-        public T[] GetComponents<T>()
-        {
-            List<T> list = new List<T>();
-            foreach (Component c in components)
-            {
-                if (c is T t)
-                    list.Add(t);
-            }
-            return list.ToArray();
         }
 
         public T GetComponentInChildren<T>(bool includeInactive = false)
@@ -197,16 +182,6 @@ namespace UnityEngine
                     i--;
                 }
                 if (i == 0 && (!name.StartsWith("/") || t.parentTransform is null))
-                    return go;
-            }
-            return null;
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            foreach (GameObject go in Engine.AllGameObjects())
-            {
-                if (go.activeInHierarchyFlag && go.tag == tag)
                     return go;
             }
             return null;

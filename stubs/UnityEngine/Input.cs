@@ -61,7 +61,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
         Escape = 27,
         A = 97,
         D = 100

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine's MonoBehaviour: the base of game scripts, with coroutines and
-// delayed calls driven by Engine's frame loop.
+// Stand-in for the Unity engine's MonoBehaviour: the base of game scripts, with coroutines driven
+// by Engine's frame loop.
 using System.Collections;
 
 namespace UnityEngine
@@ -43,26 +43,6 @@ namespace UnityEngine
         public void StopAllCoroutines()
         {
             Engine.StopCoroutines(this);
-        }
-
-        public void Invoke(string methodName, float time)
-        {
-            Engine.invokes.Add(new Engine.DelayedCall { owner = this, method = methodName, at = Time.now + time });
-        }
-
-        public void CancelInvoke()
-        {
-            Engine.invokes.RemoveAll(d => d.owner == this);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            Engine.invokes.RemoveAll(d => d.owner == this && d.method == methodName);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 }

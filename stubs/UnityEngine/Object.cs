@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine's Object (no native side): names, instance ids, the engine's null
 // semantics (a destroyed object equals null and is false), Instantiate, Destroy and the finders.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -32,11 +31,6 @@ namespace UnityEngine
         internal static bool Dead(Object o)
         {
             return o is null || o.destroyed || o.launch != Engine.Launches.Count;
-        }
-
-        public int GetInstanceID()
-        {
-            return instanceId;
         }
 
         public static bool operator ==(Object a, Object b)
@@ -72,89 +66,27 @@ namespace UnityEngine
             return name + " (" + GetType().FullName + ")";
         }
 
-        // A copy of an asset that is not a GameObject or a component (textures, materials, data).
-        internal Object CloneAsset()
-        {
-            Object copy;
-            if (this is ScriptableObject)
-            {
-                copy = (Object)Activator.CreateInstance(GetType(), true);
-            }
-            else
-            {
-                copy = (Object)MemberwiseClone();
-                copy.NewIdentity();
-            }
-            ObjectCloner.CopyFields(this, copy, new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance) { { this, copy } });
-            ObjectCloner.ApplyDefaults(copy);
-            copy.name = name + " (Clone)";
-            if (copy is ScriptableObject)
-            {
-                Engine.SendMessageTo(copy, "Awake");
-                Engine.SendMessageTo(copy, "OnEnable");
-            }
-            return copy;
-        }
-
-        static Object Clone(Object original, Transform parent, bool worldStays, Vector3? position, Quaternion? rotation)
+        static Object Clone(Object original, Transform parent, bool worldStays)
         {
             if (Dead(original))
                 throw new ArgumentException("The Object you want to instantiate is null.");
-            if (original is GameObject go)
-                return ObjectCloner.CloneHierarchy(go, parent, worldStays, position, rotation, null);
-            if (original is Component c)
-                return ObjectCloner.CloneHierarchy(c.gameObject, parent, worldStays, position, rotation, c);
-            return original.CloneAsset();
-        }
-
-        public static Object Instantiate(Object original)
-        {
-            return Clone(original, null, false, null, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Clone(original, parent, false, null, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return Clone(original, parent, instantiateInWorldSpace, null, null);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Clone(original, null, false, position, rotation);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return Clone(original, parent, false, position, rotation);
+            Component c = original as Component;
+            return ObjectCloner.CloneHierarchy(c is null ? (GameObject)original : c.gameObject, parent, worldStays, c);
         }
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Clone(original, null, false, null, null);
+            return (T)Clone(original, null, false);
         }
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
-            return (T)Clone(original, parent, false, null, null);
+            return (T)Clone(original, parent, false);
         }
 
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
         {
-            return (T)Clone(original, parent, worldPositionStays, null, null);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Clone(original, null, false, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Clone(original, parent, false, position, rotation);
+            return (T)Clone(original, parent, worldPositionStays);
         }
 
         // Deferred to the end of the frame (after t seconds of game time).

@@ -227,7 +227,7 @@ namespace UnityEngine
             }
         }
 
-        internal static Object CloneHierarchy(GameObject original, Transform parent, bool worldStays, Vector3? position, Quaternion? rotation, Component wanted)
+        internal static Object CloneHierarchy(GameObject original, Transform parent, bool worldStays, Component wanted)
         {
             Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             List<(GameObject from, GameObject to)> objects = new List<(GameObject, GameObject)>();
@@ -262,12 +262,7 @@ namespace UnityEngine
                 parent = null;
             t.parentTransform = parent;
             t.Siblings.Add(t);
-            if (position.HasValue)
-            {
-                t.position = position.Value;
-                t.rotation = rotation.Value;
-            }
-            else if (parent is null || worldStays)
+            if (parent is null || worldStays)
             {
                 t.position = source.position;
                 t.rotation = source.rotation;

@@ -18,11 +18,6 @@ namespace UnityEngine
             return Load(path, typeof(T)) as T;
         }
 
-        public static Object Load(string path)
-        {
-            return Load(path, typeof(Object));
-        }
-
         static Object Load(string path, Type type)
         {
             if (registered.TryGetValue(path, out Object asset) && asset && type.IsInstanceOfType(asset))

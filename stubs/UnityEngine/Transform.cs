@@ -106,11 +106,6 @@ namespace UnityEngine
             return children[index];
         }
 
-        public int GetSiblingIndex()
-        {
-            return Siblings.IndexOf(this);
-        }
-
         public void SetSiblingIndex(int index)
         {
             List<Transform> siblings = Siblings;
@@ -126,19 +121,6 @@ namespace UnityEngine
         public void SetAsLastSibling()
         {
             SetSiblingIndex(int.MaxValue);
-        }
-
-        // A child by name; "a/b" names a path below this transform.
-        public Transform Find(string n)
-        {
-            Transform t = this;
-            foreach (string part in n.Split('/'))
-            {
-                t = t.children.Find(c => c.go.name == part);
-                if (t is null)
-                    return null;
-            }
-            return t;
         }
 
         public IEnumerator GetEnumerator()

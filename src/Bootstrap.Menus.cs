@@ -1,0 +1,25 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class Bootstrap
+{
+    static void MakeGameSelect(Panel[] panels)
+    {
+        var calendar = Screen<UI_AdventCalendar>(panels[(int)PanelID.AdventCalendar], null);
+        var snap = Add<TorvaRia.HorizontalScrollSnap>("ScrollSnap", calendar.transform);
+        snap.scrollRect = snap.gameObject.AddComponent<ScrollRect>();
+        snap.scrollRect.content = Child("Content", snap.transform).GetComponent<RectTransform>();
+        Set(calendar, "scrollSnap", snap);
+        Set(calendar, "adventCardParent", snap.scrollRect.content);
+
+        var select = Screen<PNL_GameSelect>(panels[(int)PanelID.GameSelect],
+            new NavMenuPanel { showSettingsButton = true, showCoinBoostButton = true, showFreePenButton = true, showFppButton = true });
+        select.playButtonEnvironmentSprites = new Sprite[EnvironmentCount];
+        for (int i = 0; i < EnvironmentCount; i++)
+            select.playButtonEnvironmentSprites[i] = blank;
+        select.anims = new Animator[] { select.mainAnim, select.miniGameAnim };
+        select.minAnimInterval = 5;
+        select.maxAnimInterval = 10;
+        Set(select, "calendarLogic", calendar);
+    }
+}
