@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using DWTD4;
 using UnityEngine;
 using UnityEngine.UI;
@@ -6,6 +7,9 @@ using Environment = DWTD4.Environment;
 
 public static partial class Bootstrap
 {
+    // Adds level prefabs with the level objects; the sketchbooks take their levels in turn from the list.
+    static partial void MakeLevelObjects(List<GameObject> levels);
+
     // ---- Game data and prefabs ----
 
     static void MakeGame(Transform parent)
@@ -19,7 +23,8 @@ public static partial class Bootstrap
         game.rarityColors = Colours(Enum.GetValues(typeof(StoreItemRarity)).Length);
         game.playerPrefab = MakePlayer();
 
-        var levels = new[] { MakeLevel("Level_Bridge", Environment.Metro), MakeLevel("Level_Gap", Environment.Outdoor) };
+        var levels = new List<GameObject> { MakeLevel("Level_Bridge", Environment.Metro), MakeLevel("Level_Gap", Environment.Outdoor) };
+        MakeLevelObjects(levels);
         game.seasonDefinitions = new SeasonDefinition[3];
         for (int s = 0; s < game.seasonDefinitions.Length; s++)
         {
@@ -46,7 +51,7 @@ public static partial class Bootstrap
         });
     }
 
-    static SketchbookDefinition MakeSketchbook(string name, int starsRequired, int levelCount, GameObject[] levels)
+    static SketchbookDefinition MakeSketchbook(string name, int starsRequired, int levelCount, List<GameObject> levels)
     {
         var book = ScriptableObject.CreateInstance<SketchbookDefinition>();
         book.name = name;
@@ -54,7 +59,7 @@ public static partial class Bootstrap
         book.sprite = blank;
         for (int l = 0; l < levelCount; l++)
         {
-            var level = levels[l % levels.Length];
+            var level = levels[l % levels.Count];
             var data = new LevelData
             {
                 path = "Levels/" + name + "_L" + (l + 1),

@@ -152,28 +152,6 @@ public static partial class Bootstrap
         return screen;
     }
 
-    static void MakeNav(Panel panel)
-    {
-        Screen<PNL_Nav>(panel, null);
-        panel.gameObject.SetActive(true);
-    }
-
-    static void MakeCurrency(Panel panel)
-    {
-        var currency = Screen<PNL_Currency>(panel, null);
-        Counter<IntField>(currency.coinIcon, "Coins").type = IntField.DataField.TotalCoins;
-        Counter<IntField>(currency.hintIcon, "Hints").type = IntField.DataField.HintsAvailable;
-        Counter<TextField>(currency.starDisplay.transform, "Stars").type = TextField.DataField.TotalStars;
-        panel.gameObject.SetActive(true);
-    }
-
-    static T Counter<T>(Transform parent, string name) where T : Component
-    {
-        var go = Child(name, parent);
-        go.AddComponent<Text>();
-        return go.AddComponent<T>();
-    }
-
     static PopupWindowUI MakePopups(Transform parent)
     {
         var go = Child("Popups", parent);
