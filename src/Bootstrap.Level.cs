@@ -32,9 +32,10 @@ public static partial class Bootstrap
             season.name = "Season_" + (s + 1);
             season.titleId = LocIDs.Season_1_Title + s;
             season.backgroundColorAssignments = Colours(EnvironmentCount);
-            season.unlockProductId = "season" + (s + 1);
+            season.unlockProductId = new[] { "season1", Store.Season2UnlockCode, Store.Season3UnlockCode }[s];
             for (int b = 0; b < 2; b++)
-                season.sketchbookDefinitions.Add(MakeSketchbook("S" + (s + 1) + "_B" + (b + 1), b * 6, 4, levels));
+                season.sketchbookDefinitions.Add(MakeSketchbook("S" + (s + 1) + "_B" + (b + 1), b * 6, 4 + b * 4, levels));
+            season.menuAnim = Prefab("SeasonAnim_" + (s + 1));
             game.seasonDefinitions[s] = season;
         }
         game.challengeSeasonDefinition = ScriptableObject.CreateInstance<SeasonDefinition>();
@@ -43,8 +44,10 @@ public static partial class Bootstrap
 
         Set(game, "pencils", new[]
         {
+            MakePencil(LocIDs.Rainbow_Pencil, StoreItemRarity.Legendary, 0, 5),
+            MakePencil(LocIDs.Orange_Pencil, StoreItemRarity.Common, 250, 0),
             MakePencil(LocIDs.Grey_Pencil, StoreItemRarity.Newbie, 0, 0, initiallyUnlocked: true),
-            MakePencil(LocIDs.Red_Pencil, StoreItemRarity.Newbie, 0, 0, free: true),
+            MakePencil(LocIDs.Red_Pencil, StoreItemRarity.Newbie, 100, 0, free: true),
             MakePencil(LocIDs.Blue_Pencil, StoreItemRarity.Common, 500, 0),
             MakePencil(LocIDs.Green_Pencil, StoreItemRarity.Rare, 0, 3),
             MakePencil(LocIDs.Gold_Pencil, StoreItemRarity.Epic, 2000, 0),
@@ -129,6 +132,7 @@ public static partial class Bootstrap
         art.sprite = art.eorSprite = art.eorScratchieSprite = blank;
         art.eorBgColor = art.eorTitleColor = art.eorJackpotColor = Color.white;
         art.winAudioId = "Win_" + environment;
+        art.winAnim = Prefab("WinAnim_" + environment).AddComponent<PooledObject>();
         return art;
     }
 
@@ -161,6 +165,7 @@ public static partial class Bootstrap
         manager.averageHintClosenessRequired = 0.5f;
         manager.gravityScale = 1;
         manager.massScale = 1;
+        manager.forceEqualVertDistance = true;
 
         var line = Prefab("Line");
         var drawn = line.AddComponent<DrawnLine>();
@@ -168,12 +173,28 @@ public static partial class Bootstrap
         drawn.polygonCollider = line.AddComponent<PolygonCollider2D>();
         drawn.rigidbody = line.AddComponent<Rigidbody2D>();
         drawn.decalInterval = 10;
+        drawn.startDecalPrefab = Effect<LineEffect>("LineStart");
+        drawn.endDecalPrefab = Effect<LineEffect>("LineEnd");
+        drawn.decalPrefab = Effect<LineDecal>("LineDecal");
+        drawn.decalPrefab.spriteRenderer = drawn.decalPrefab.GetComponent<SpriteRenderer>();
+        drawn.decalPrefab.randomColorGradient = new Gradient();
+        drawn.decalPrefab.randomRotationTransforms = new[] { drawn.decalPrefab.transform };
         manager.defaultLinePrefab = drawn;
         manager.eraserTrailPrefab = Prefab("EraserTrail").AddComponent<TrailRenderer>();
         manager.ballPrefab = Prefab("Ball");
         manager.eraserInstance = MakePencil(LocIDs.None, StoreItemRarity.Newbie, 0, 0, initiallyUnlocked: true);
         manager.eraserInstance.transform.SetParent(manager.transform, false);
         manager.eraserInstance.name = "Eraser";
+    }
+
+    // A line effect with its sprite; OnValidate caches its renderers, as saving the prefab does.
+    static T Effect<T>(string name) where T : LineEffect
+    {
+        var go = Prefab(name);
+        go.AddComponent<SpriteRenderer>().sprite = blank;
+        var effect = go.AddComponent<T>();
+        Engine.Validate(go);
+        return effect;
     }
 
     static void MakeHud(Panel panel)
@@ -197,6 +218,8 @@ public static partial class Bootstrap
             eor.starFillAnims[i] = Add<Animator>("StarFill" + (i + 1), panel.transform);
         }
         eor.flyoutPrefab = Prefab("CoinFlyout").AddComponent<PooledObject>();
-        Engine.SetAnimatorClips(panel.gameObject.AddComponent<Animator>(), "On", new AnimClip("On", 1f, new AnimEvent(1f, "StartEor")));
+        // A tap jumps the clip to 0.787 of its length, past the win animation.
+        Engine.SetAnimatorClips(panel.gameObject.AddComponent<Animator>(), "On",
+            new AnimClip("On", 1.5f, new AnimEvent(0.25f, "SpawnWinAnim"), new AnimEvent(1.4f, "StartEor")));
     }
 }

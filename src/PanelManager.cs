@@ -64,6 +64,9 @@ public class PanelManager : MonoBehaviour
     public void SwitchToScreen(PanelID from, PanelID to)
     {
         panels[(int)from].gameObject.SetActive(false);
+        // The screens opened over the one left (the chooser over game select) close with it.
+        for (int at = history.IndexOf(from); at >= 0 && history.Count > at + 1; history.RemoveAt(history.Count - 1))
+            panels[(int)PeekLastScreen()].gameObject.SetActive(false);
         panels[(int)to].gameObject.SetActive(true);
         if (!HasNavMenu(to))
             return;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Object (no native side): names, instance ids, the engine's null
+// Stand-in for the Unity engine's Object (no native side): names, identity, the engine's null
 // semantics (a destroyed object equals null and is false), Instantiate, Destroy and the finders.
 using System;
 
@@ -15,14 +15,8 @@ namespace UnityEngine
 
         public Object()
         {
-            NewIdentity();
-        }
-
-        internal void NewIdentity()
-        {
             instanceId = ++nextId;
             launch = Engine.Launches.Count;
-            destroyed = false;
         }
 
         public virtual string name { get; set; } = "";
@@ -108,13 +102,8 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            return (T)FindObjectOfType(typeof(T));
-        }
-
-        public static Object FindObjectOfType(Type type)
-        {
-            foreach (Component c in Engine.FindComponents(type, false))
-                return c;
+            foreach (Component c in Engine.FindComponents(typeof(T), false))
+                return (T)(Object)c;
             return null;
         }
 

@@ -1,0 +1,144 @@
+using DWTD4;
+using UnityEngine;
+using Xunit;
+
+public class PlayTests : GameTest
+{
+    // A stroke along y = -2.4 (the height of the levels' hint), from x0 to x1 in world units.
+    static void Draw(float x0, float x1)
+    {
+        var from = Camera.main.WorldToScreenPoint(new Vector3(x0, -2.4f, 0));
+        var to = Camera.main.WorldToScreenPoint(new Vector3(x1, -2.4f, 0));
+        Engine.SetMouse(from.x, from.y, true);
+        Wait(0.1f);
+        Engine.SetMouse(to.x, to.y);
+        Wait(0.1f);
+        Engine.SetMouseButton(false);
+        Wait(0.1f);
+    }
+
+    static void ReachGoal()
+    {
+        Engine.ReportContact(Game.PlayerInstance.GetComponent<Collider2D>(),
+            Game.Inst.CurrentLevelSegment.GetComponentInChildren<GoalArea>().GetComponent<Collider2D>());
+        Wait(5);
+    }
+
+    void PlayLevelOne(float length)
+    {
+        Launch();
+        PNL_MainMenu.Inst.BtnTapToPlay();
+        Wait(3);
+        Draw(-4, -4 + length);
+    }
+
+    [Fact]
+    public void ADrawnLineSpendsLeadByItsLengthAndStartsTheLevel()
+    {
+        Launch();
+        PNL_MainMenu.Inst.BtnTapToPlay();
+        Wait(3);
+
+        Draw(0, 0.08f);
+        Assert.Empty(DrawingManager.Inst.LineInstances);
+        Assert.False(Game.LevelStarted);
+
+        Draw(-4, 2);
+
+        var line = Assert.Single(DrawingManager.Inst.LineInstances);
+        Assert.InRange(Game.LeadUsed, 5.8f, 6f);
+        Assert.Equal(line.LeadUsed, Game.LeadUsed, 3);
+        Assert.Equal(Game.LeadLeft / 24f, PNL_HUD.Inst.leadSlider.value, 3);
+        int verts = line.lineRenderers[0].positionCount;
+        Assert.Equal(2 * verts + 1, line.polygonCollider.points.Length);
+        Assert.Equal((verts + 9) / 10, line.GetComponentsInChildren<LineDecal>().Length);
+        Assert.True(Game.LevelStarted);
+        Assert.True(Game.Inst.CurrentLevelSegment.PhysicsEnabled);
+        Assert.False(line.polygonCollider.isTrigger);
+        Assert.True(Game.PlayerInstance.rb.velocity.x > 0);
+        Assert.True(Game.PlayerInstance.CurrentArt.Anim.GetCurrentAnimatorStateInfo(0).IsName("Walk"));
+    }
+
+    [Fact]
+    public void ReachingTheGoalSavesTheRatingAndPaysTheCoinsOnce()
+    {
+        PlayLevelOne(7);
+        ReachGoal();
+
+        Assert.True(Shown(PanelID.EOR));
+        Assert.Equal(3, Game.Inst.GetStarRating(0, 0, 0));
+        Assert.Equal(200, Game.TotalCoins);
+        Assert.Equal(3, Game.TotalStars);
+        Assert.All(PNL_EOR.Inst.starFillAnims, a => Assert.True(a.gameObject.activeSelf));
+
+        PNL_EOR.Inst.BtnRetry();
+        Wait(2);
+        Draw(-4, 14);
+        ReachGoal();
+
+        Assert.Equal(3, Game.Inst.GetStarRating(0, 0, 0));
+        Assert.Equal(200, Game.TotalCoins);
+    }
+
+    [Fact]
+    public void TheStarCountFollowsTheLeadUsedAtBothThresholds()
+    {
+        PlayLevelOne(10);
+        Assert.Equal(2, Game.Inst.CurrentLevelSegment.CurrentStarsAwarded);
+        Assert.True(PNL_HUD.Inst.starMarkerAnim3.GetCurrentAnimatorStateInfo(0).IsName("Off"));
+        Assert.True(PNL_HUD.Inst.starMarkerAnim2.GetCurrentAnimatorStateInfo(0).IsName("On"));
+
+        Draw(-4, 3);
+        Assert.Equal(1, Game.Inst.CurrentLevelSegment.CurrentStarsAwarded);
+        Assert.True(PNL_HUD.Inst.starMarkerAnim2.GetCurrentAnimatorStateInfo(0).IsName("Off"));
+
+        ReachGoal();
+        Assert.Equal(1, Game.Inst.GetStarRating(0, 0, 0));
+        Assert.Equal(50, Game.TotalCoins);
+    }
+
+    [Fact]
+    public void NextLevelCrossesASketchbookBoundary()
+    {
+        Launch(() =>
+        {
+            for (int l = 0; l < 3; l++)
+                PlayerPrefs.SetInt("StarRating_0_0_" + l, 3);
+        });
+        PNL_MainMenu.Inst.BtnTapToPlay();
+        PanelManager.Instance.popupController.PopupConfirmed();
+        PNL_GameSelect.Inst.BtnOpenCurrentLevel();
+        Wait(3);
+        Assert.Equal("Level 4", PNL_HUD.Inst.levelText.textLabel.text);
+
+        Draw(-4, 3);
+        ReachGoal();
+        PNL_EOR.Inst.BtnNextLevel();
+        Wait(3);
+
+        Assert.True(Shown(PanelID.HUD));
+        Assert.Equal(1, Game.Inst.CurrentSketchbookIndex);
+        Assert.Equal(0, Game.Inst.CurrentLevelIndex);
+        Assert.Equal("Level 5", PNL_HUD.Inst.levelText.textLabel.text);
+    }
+
+    [Fact]
+    public void ALaterLaunchsTapToPlayGoesToGameSelect()
+    {
+        PlayLevelOne(7);
+        ReachGoal();
+        Engine.Quit();
+
+        Launch();
+        Assert.Equal(200, Game.TotalCoins);
+        PNL_MainMenu.Inst.BtnTapToPlay();
+        Wait(1);
+        Assert.True(Shown(PanelID.GameSelect));
+
+        PanelManager.Instance.popupController.PopupConfirmed();
+        PNL_GameSelect.Inst.BtnOpenCurrentLevel();
+        Wait(3);
+        Assert.Equal(1, Game.Inst.CurrentLevelIndex);
+        Assert.Equal("Level 2", PNL_HUD.Inst.levelText.textLabel.text);
+    }
+}
