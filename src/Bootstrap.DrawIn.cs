@@ -37,6 +37,14 @@ public static partial class Bootstrap
         select.levelButtonPrefab = button;
 
         var play = Screen<PNL_DrawIn>(panels[(int)PanelID.DrawIn], new NavMenuPanel(), "coinsEarnedText");
+        // Next after the last drawing goes back through the nav bar, which the play screen hides.
+        var nav = play.GetComponent<NavMenuPanel>();
+        nav.overrideBackButton = true;
+        nav.backButtonEvent.AddListener(() =>
+        {
+            PanelManager.Instance.NavigateBack();
+            PanelManager.Instance.EnableScreen(PanelID.Nav);
+        });
         play.playerLine = Add<LineRenderer>("PlayerLine", play.transform);
         play.levelText.csvLineNo = 137;
         play.finishPos = new Vector2(0, 1);

@@ -181,10 +181,17 @@ public static partial class Bootstrap
         drawn.decalPrefab.randomRotationTransforms = new[] { drawn.decalPrefab.transform };
         manager.defaultLinePrefab = drawn;
         manager.eraserTrailPrefab = Prefab("EraserTrail").AddComponent<TrailRenderer>();
+        manager.eraserTrailPrefab.gameObject.AddComponent<TimedDestroy>();
+        manager.eraseRadius = 0.2f;
+        manager.ballMassMultiplier = manager.ballMassEraseRate = 1;
         manager.ballPrefab = Prefab("Ball");
         manager.eraserInstance = MakePencil(LocIDs.None, StoreItemRarity.Newbie, 0, 0, initiallyUnlocked: true);
         manager.eraserInstance.transform.SetParent(manager.transform, false);
         manager.eraserInstance.name = "Eraser";
+        manager.ftueEraserInstance = MakePencil(LocIDs.None, StoreItemRarity.Newbie, 0, 0, initiallyUnlocked: true);
+        manager.ftueEraserInstance.transform.SetParent(manager.transform, false);
+        manager.ftueEraserInstance.name = "TutorialEraser";
+        manager.ftueEraserInstance.gameObject.SetActive(false);
     }
 
     // A line effect with its sprite; OnValidate caches its renderers, as saving the prefab does.
@@ -202,7 +209,7 @@ public static partial class Bootstrap
         var hud = Screen<PNL_HUD>(panel, new NavMenuPanel());
         hud.leadSliderRt = hud.leadSlider.GetComponent<RectTransform>();
         hud.leadSliderRt.sizeDelta = new Vector2(400, 40);
-        hud.scratchieFlyoutPrefab = Prefab("ScratchieFlyout");
+        hud.scratchieFlyoutPrefab = Prefab("ScratchieFlyout").AddComponent<PooledObject>().gameObject;
     }
 
     static void MakeEor(Panel panel)
@@ -215,8 +222,15 @@ public static partial class Bootstrap
         for (int i = 0; i < 3; i++)
         {
             eor.bonusStarButtons[i] = Child("BonusStar" + (i + 1), panel.transform);
+            Label(eor.bonusStarButtons[i], "Bonus star").gameObject.SetActive(false);
             eor.starFillAnims[i] = Add<Animator>("StarFill" + (i + 1), panel.transform);
         }
+        // The jackpot section holds the bar and its star counts; the jackpot button is outside it.
+        foreach (var part in new Component[] { eor.jackpotSlider, eor.starDisplay.transform, eor.starsCollectedDisplayText })
+            part.transform.SetParent(eor.mainJackpotObject.transform, false);
+        eor.starDisplayText.transform.SetParent(eor.starDisplay.transform, false);
+        Label(eor.jackpotButtonAnim.gameObject, "Jackpot");
+        Label(eor.coinBoostButton, "Coin boost");
         eor.flyoutPrefab = Prefab("CoinFlyout").AddComponent<PooledObject>();
         // A tap jumps the clip to 0.787 of its length, past the win animation.
         Engine.SetAnimatorClips(panel.gameObject.AddComponent<Animator>(), "On",

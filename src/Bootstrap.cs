@@ -65,6 +65,11 @@ public static partial class Bootstrap
         camera.SetActive(true);
         bars.SetActive(true);
         ui.SetActive(true);
+        // Game select wakes with the scene (its Awake readies quick play and the advent calendar);
+        // it shows only when switched to.
+        var gameSelect = PanelManager.Instance.panels[(int)PanelID.GameSelect].gameObject;
+        gameSelect.SetActive(true);
+        gameSelect.SetActive(false);
     }
 
     static GameObject MakeCamera()

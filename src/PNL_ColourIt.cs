@@ -548,12 +548,12 @@ public class PNL_ColourIt : MonoBehaviour
             float alpha = texturePixels[pixelIndex].a;
 
             // The colour moves from InnerColour at the tap to replacementColor at the farthest
-            // pixel, which produces the gradient.
-            pixelColour = Color.Lerp(InnerColour, replacementColor, drawCounter / (float)drawCount);
+            // pixel, which produces the gradient; an undo refills flat with the stored colour.
+            pixelColour = Color.Lerp(fromUndo ? replacementColor : InnerColour, replacementColor, drawCounter / (float)drawCount);
 
             if (previousAlpha != alpha)
             {
-                pixelColour = Color.Lerp(InnerColour, replacementColor, drawCounter / (float)drawCount);
+                pixelColour = Color.Lerp(fromUndo ? replacementColor : InnerColour, replacementColor, drawCounter / (float)drawCount);
                 texturePixels[pixelIndex] = pixelColour;
                 previousAlpha = alpha;
             }

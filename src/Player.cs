@@ -129,8 +129,8 @@ public class Player : PooledObject
     }
 
     /// <summary>
-    /// A death: killer (null for a reset or a timeout) gets blood, and plays its death scene if it
-    /// has one; otherwise the level restarts after deathRestartDelay.
+    /// A death: the drawn lines go, killer (null for a reset or a timeout) gets blood, and plays its
+    /// death scene if it has one; otherwise the level restarts after deathRestartDelay.
     /// </summary>
     public void Kill(Transform killer)
     {
@@ -140,6 +140,7 @@ public class Player : PooledObject
 
         StopAllCoroutines();
         DrawingManager.Inst.enabled = false;
+        DrawingManager.Inst.DestroyLines();
         rb.simulated = false;
         CurrentArt.gameObject.SetActive(false);
 
@@ -150,7 +151,7 @@ public class Player : PooledObject
             bloodSplats.Add(splat);
         }
 
-        if (Game.Inst.ShouldPromptHint || Game.levelDeaths >= level.numDeathsForHint)
+        if (Game.Inst.ShouldPromptHint)
         {
             PNL_HUD.Inst.SetHintNotification(true);
         }

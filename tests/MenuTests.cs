@@ -5,7 +5,7 @@ using Xunit;
 
 public class MenuTests : GameTest
 {
-    // A later launch (a star on level 1) goes from tap to play to game select.
+    // A later launch (a star on level 1) goes from tap to play to game select; its popups are closed.
     void LaunchToGameSelect(params int[] bookOneStars)
     {
         Launch(() =>
@@ -16,6 +16,8 @@ public class MenuTests : GameTest
         });
         PNL_MainMenu.Inst.BtnTapToPlay();
         Wait(1);
+        while (PanelManager.Instance.popupController.isActiveAndEnabled)
+            PanelManager.Instance.popupController.PopupCancelled();
     }
 
     static void Open(PanelID from, PanelID to)
@@ -156,6 +158,12 @@ public class MenuTests : GameTest
         Assert.False(Shown(PanelID.Choose));
         Assert.True(Shown(PanelID.GameSelect));
         Assert.True(PNL_GameSelect.Inst.mainAnim.gameObject.activeSelf);
+
+        PanelManager.Instance.EnableScreen(PanelID.Choose);
+        Open(PanelID.GameSelect, PanelID.SeasonSelect);
+        Assert.False(Shown(PanelID.Choose));
+        PNL_Nav.Inst.BtnBack();
+        Assert.True(Shown(PanelID.GameSelect));
         Assert.Equal(PanelID.GameSelect, PanelManager.Instance.PeekLastScreen());
     }
 
@@ -170,10 +178,12 @@ public class MenuTests : GameTest
         Escape();
         Assert.False(popups.isActiveAndEnabled);
         Assert.True(Shown(PanelID.SeasonSelect));
-        PanelManager.Instance.EnableScreen(PanelID.Choose);
         Escape();
         Assert.True(Shown(PanelID.GameSelect));
         Assert.False(Shown(PanelID.SeasonSelect));
+        PanelManager.Instance.EnableScreen(PanelID.Choose);
+        Escape();
+        Assert.False(Shown(PanelID.Choose));
         Assert.False(popups.isActiveAndEnabled);
         Escape();
         Assert.True(popups.popups.Single(p => p.id == PopupWindowContainer.PopupIDs.Quit).gameObject.activeSelf);

@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine's UnityEvent: calls its runtime listeners in the order they were added.
-// Listeners are not serialized, so a cloned component starts with none, as in the engine.
+// Stand-in for the Unity engine's UnityEvent: calls its persistent listeners (saved with it by the
+// editor, copied with it), then its runtime ones, in the order they were added. Runtime listeners are
+// not serialized, so a cloned component starts with none of them, as in the engine.
 using System;
 using System.Collections.Generic;
 
@@ -9,6 +10,7 @@ namespace UnityEngine.Events
     public class UnityEvent
     {
         [NonSerialized] private List<UnityAction> calls;
+        private List<PersistentCall> persistentCalls = new List<PersistentCall>();
 
         private List<UnityAction> Calls { get { return calls ?? (calls = new List<UnityAction>()); } }
 
@@ -22,8 +24,20 @@ namespace UnityEngine.Events
             Calls.RemoveAll(c => c == call);
         }
 
+        internal void AddPersistentCall(Delegate call, object[] arguments)
+        {
+            persistentCalls.Add(new PersistentCall { method = call, arguments = arguments });
+        }
+
         public void Invoke()
         {
+            foreach (PersistentCall call in persistentCalls.ToArray())
+            {
+                if (AllowInvoke(call.method))
+                {
+                    call.method.DynamicInvoke(call.arguments);
+                }
+            }
             foreach (UnityAction call in Calls.ToArray())
             {
                 if (AllowInvoke(call))
