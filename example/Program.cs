@@ -170,7 +170,8 @@ public static class Program
         Console.WriteLine("coins: " + Game.TotalCoins + "  hints: " + Game.HintsAvailable + "  stars: " + Game.TotalStars);
         Console.WriteLine("season: " + Game.CurrentSeasonIndex + "  sketchbook: " + Game.Inst.CurrentSketchbookIndex + "  level: " + Game.Inst.CurrentLevelIndex
             + (Game.IsInDailyChallenge ? " (daily challenge)" : ""));
-        Console.WriteLine("lead left: " + Game.LeadLeft.ToString("0.00", CultureInfo.InvariantCulture) + "  drawn lines: " + DrawingManager.Inst.LineInstances.Count);
+        Console.WriteLine("lead left: " + Game.LeadLeft.ToString("0.00", CultureInfo.InvariantCulture) + "  drawn lines: " + DrawingManager.Inst.LineInstances.Count
+            + "  deaths: " + Game.levelDeaths);
         foreach (var slider in Engine.FindComponents(typeof(Slider), false).Cast<Slider>())
             Console.WriteLine("  [" + Path(slider.transform) + "] = " + slider.value.ToString("0.00", CultureInfo.InvariantCulture));
         foreach (var text in Engine.FindComponents(typeof(Text), false).Cast<Text>())

@@ -58,6 +58,7 @@ public class App : MonoBehaviour
 	void Awake()
 	{
 		Inst = this;
+		Application.logMessageReceived += HandleLog;
 		Application.targetFrameRate = targetFrameRate;
 		// Seeds FPS with a nominal value so readers see a number before the first measurement
 		// interval completes.
@@ -81,6 +82,7 @@ public class App : MonoBehaviour
 
     void Update()
     {
+        UpdateFPS();
     }
 
     #endregion

@@ -21,12 +21,13 @@ public static partial class Bootstrap
         drawIn.lineGrowthSpeed = 1f;
         drawIn.perfectLeeway = 0.1f;
         for (int i = 0; i < DrawInCount; i++)
+        {
             drawIn.drawingPaths.Add(new DrawPath { path = "DrawIn/Drawing_" + (i + 1) });
-        for (int i = 0; i < DrawInCount; i++)
             Engine.RegisterResource(drawIn.drawingPaths[i].path, MakeDrawing("Drawing_" + (i + 1), i + 2));
+        }
 
         var select = Screen<PNL_DrawInSelect>(panels[(int)PanelID.DrawInSelect], new NavMenuPanel { showBackButton = true, showHomeButton = true });
-        select.levelText.csvLineNo = 23;
+        select.levelText.csvLineNo = (int)LocIDs.Level_Range;
         var button = Child("UI_DrawInButton", prefabs).AddComponent<UI_DrawInButton>();
         Fill(button);
         button.objectHolder.sizeDelta = new Vector2(2, 2);
@@ -46,7 +47,7 @@ public static partial class Bootstrap
             PanelManager.Instance.EnableScreen(PanelID.Nav);
         });
         play.playerLine = Add<LineRenderer>("PlayerLine", play.transform);
-        play.levelText.csvLineNo = 137;
+        play.levelText.csvLineNo = (int)LocIDs.Level_Number;
         play.finishPos = new Vector2(0, 1);
         play.wrapDelay = 0.2f;
         var eor = play.mainEorContainer.transform;

@@ -29,13 +29,13 @@ public static partial class Bootstrap
         MakeSettings(panels[(int)PanelID.Settings]);
 
         // The message popup's button captions, the free-coins amount and the season price.
-        Transform Window(PopupIDs id) => Array.Find(popups.popups, p => p.id == id).transform;
-        foreach (var button in ((PopupMessageBase)Window(PopupIDs.Default).GetComponent<PopupWindowContainer>()).buttons)
+        PopupWindowContainer Window(PopupIDs id) => Array.Find(popups.popups, p => p.id == id);
+        foreach (var button in ((PopupMessageBase)Window(PopupIDs.Default)).buttons)
             Counter<UILocLabelText>(button.transform, "Label");
         var panel = popups.popupPanel;
-        panel.coinQtyLabel.transform.SetParent(Window(PopupIDs.NoCoins), false);
+        panel.coinQtyLabel.transform.SetParent(Window(PopupIDs.NoCoins).transform, false);
         panel.coinQtyLabel.csvLineNo = (int)LocIDs.Free_Coins;
-        panel.seasonUnlockPriceText = Add<Text>("SeasonUnlockPrice", Window(PopupIDs.SeasonUnlock));
+        panel.seasonUnlockPriceText = Add<Text>("SeasonUnlockPrice", Window(PopupIDs.SeasonUnlock).transform);
     }
 
     static void MakeStore(Transform panel)

@@ -59,7 +59,7 @@ public class StoreTests : GameTest
         Purchaser.Inst.ProcessPurchase(new PurchaseEventArgs(new Product(Store.SmallCoinPackCode)));
         Wait(0.1f);
 
-        Assert.Equal(Store.Inst.fppCoins + 500, Game.TotalCoins);
+        Assert.Equal(Store.Inst.fppCoins + Store.QtyLookup[Store.SmallCoinPackCode], Game.TotalCoins);
         Assert.Equal(Store.Inst.fppHints, Game.HintsAvailable);
         Assert.True(Game.PencilLookup[LocIDs.Blue_Pencil].Unlocked);
         Assert.False(Game.PencilLookup[LocIDs.Gold_Pencil].Unlocked);

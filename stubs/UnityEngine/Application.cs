@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's Application: a desktop player by default (the host may switch
-// platform and editor mode); OpenURL is recorded and printed, Quit asks the host loop to end.
+// platform and editor mode); OpenURL is recorded and printed, Quit asks the host loop to end;
+// logMessageReceived hears what Debug logs.
 using System.IO;
 
 namespace UnityEngine
@@ -16,6 +17,14 @@ namespace UnityEngine
         public static string productName => "Game";
         public static string identifier => "com.DefaultCompany.Game";
         public static int targetFrameRate { get; set; } = -1;
+
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+        public static event LogCallback logMessageReceived;
+
+        internal static void RaiseLog(string condition, string stackTrace, LogType type)
+        {
+            logMessageReceived?.Invoke(condition, stackTrace, type);
+        }
 
         // The host's folder; until it sets one, a scratch folder (and PlayerPrefs are not kept).
         public static string persistentDataPath

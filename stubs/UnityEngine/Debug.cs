@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine's Debug: logs print to the console.
+// Stand-in for the Unity engine's Debug: logs print to the console and go to
+// Application.logMessageReceived (with the stack trace of an exception).
 using System;
 
 namespace UnityEngine
@@ -24,6 +25,8 @@ namespace UnityEngine
         {
             string text = message == null ? "Null" : message.ToString();
             Console.WriteLine(type == LogType.Log ? text : type + ": " + text);
+            Exception e = message as Exception;
+            Application.RaiseLog(e != null ? e.GetType().Name + ": " + e.Message : text, e?.StackTrace ?? "", type);
         }
     }
 

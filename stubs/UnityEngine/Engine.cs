@@ -48,6 +48,9 @@ namespace UnityEngine
             Time.delta = dt * Time.timeScale;
             Time.now += Time.delta;
             RunStarts();
+            // The player has focus from its launch: the first frame tells the scene so.
+            if (Time.frameCount == 1)
+                SendToRunning("OnApplicationFocus", true);
             while (Time.fixedDeltaTime > 0 && Time.fixedNow + Time.fixedDeltaTime <= Time.now + 1e-6)
             {
                 Time.fixedNow += Time.fixedDeltaTime;
