@@ -45,7 +45,7 @@ public static partial class Bootstrap
         Set(game, "pencils", new[]
         {
             MakePencil(LocIDs.Rainbow_Pencil, StoreItemRarity.Legendary, 0, 5),
-            MakePencil(LocIDs.Orange_Pencil, StoreItemRarity.Common, 250, 0),
+            MakePencil(LocIDs.Orange_Pencil, StoreItemRarity.Common, 150, 0),
             MakePencil(LocIDs.Grey_Pencil, StoreItemRarity.Newbie, 0, 0, initiallyUnlocked: true),
             MakePencil(LocIDs.Red_Pencil, StoreItemRarity.Newbie, 100, 0, free: true),
             MakePencil(LocIDs.Blue_Pencil, StoreItemRarity.Common, 500, 0),

@@ -55,14 +55,14 @@ public class PencilTests : GameTest
 
         Select(LocIDs.Orange_Pencil);
         Screen.BtnBuyCoins();
-        Assert.Equal(50, Game.TotalCoins);
+        Assert.Equal(150, Game.TotalCoins);
         Assert.True(Pen(LocIDs.Orange_Pencil).Unlocked);
         Assert.True(Pencil.AtLeastOneBought);
         Assert.True(Screen.equipButton.activeSelf);
 
         Select(LocIDs.Blue_Pencil);
         Screen.BtnBuyCoins();
-        Assert.Equal(50, Game.TotalCoins);
+        Assert.Equal(150, Game.TotalCoins);
         Assert.False(Pen(LocIDs.Blue_Pencil).Unlocked);
         Assert.True(PanelManager.Instance.popupController.isActiveAndEnabled);
 

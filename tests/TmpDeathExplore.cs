@@ -27,6 +27,7 @@ public class TmpDeathExplore : GameTest
     public void Explore()
     {
         Launch();
+        PNL_MainMenu.Inst.BtnTapToPlay(); Wait(3);
         Game.Inst.StartRound(2); Wait(3);
         var seg = Game.Inst.CurrentLevelSegment;
         var links = seg.GetComponentsInChildren<ChainLink>();
