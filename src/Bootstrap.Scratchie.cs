@@ -42,7 +42,7 @@ public static partial class Bootstrap
             Reward(PNL_Scratchie.RewardType.Coins, 100, 0.1f), Reward(PNL_Scratchie.RewardType.Hints, 1, 0.2f),
             Reward(PNL_Scratchie.RewardType.Hints, 2, 0.1f),
         };
-        screen.revealPfx = Prefab("RevealPfx").AddComponent<TimedDestroy>().gameObject;
+        screen.revealPfx = Child("RevealPfx", prefabs).AddComponent<TimedDestroy>().gameObject;
         screen.flyoutPrefabs = new[] { Prefab("ScratchieCoinFlyout").AddComponent<PooledObject>(), Prefab("ScratchieHintFlyout").AddComponent<PooledObject>() };
 
         var marker = Child("ScratchieReward", prefabs).AddComponent<UI_ScratchieReward>();

@@ -24,6 +24,25 @@ public class TmpDeathExplore : GameTest
     static Collider2D C(string name) => Engine.AllGameObjects().First(g => g.activeInHierarchy && g.name.StartsWith(name) && g.GetComponent<Collider2D>()).GetComponent<Collider2D>();
 
     [Fact]
+    public void Explore2()
+    {
+        Launch();
+        PNL_MainMenu.Inst.BtnTapToPlay(); Wait(3);
+        Draw(-4, 1.6f, 0, 1.6f);
+        Game.PlayerInstance.walkSpeed = 0;
+        Wait(1.1f);
+        Console.WriteLine($"countdown {PNL_HUD.Inst.countdownText.enabled} '{PNL_HUD.Inst.countdownText.text}' deaths {Game.levelDeaths}");
+        Wait(2);
+        Console.WriteLine($"countdown {PNL_HUD.Inst.countdownText.enabled} '{PNL_HUD.Inst.countdownText.text}' deaths {Game.levelDeaths}");
+        Wait(2);
+        for (int i = 0; i < 4; i++) { PNL_HUD.Inst.ResetLevel(); Wait(3); Console.WriteLine($"deaths {Game.levelDeaths} prompt {Game.Inst.CurrentLevelSegment.additionalHintPrompt.activeSelf} pfx {PNL_HUD.Inst.hintPfx.activeSelf} lead {Game.LeadLeft}"); }
+        Game.Inst.StartRound(3); Wait(3);
+        Console.WriteLine($"hint {Game.Inst.CurrentLevelSegment.HintEnabled}");
+        PNL_HUD.Inst.ResetLevel(); Wait(3); PNL_HUD.Inst.ResetLevel(); Wait(3);
+        Console.WriteLine($"hint {Game.Inst.CurrentLevelSegment.HintEnabled}");
+    }
+
+    [Fact]
     public void Explore()
     {
         Launch();
@@ -31,48 +50,48 @@ public class TmpDeathExplore : GameTest
         Game.Inst.StartRound(2); Wait(3);
         var seg = Game.Inst.CurrentLevelSegment;
         var links = seg.GetComponentsInChildren<ChainLink>();
-        o.WriteLine($"links {links.Length} sim {links.Count(l => l.GetComponent<Rigidbody2D>().simulated)}");
+        Console.WriteLine($"links {links.Length} sim {links.Count(l => l.GetComponent<Rigidbody2D>().simulated)}");
         Draw(-4, 1.6f, 0, 1.6f);
-        o.WriteLine($"started {Game.LevelStarted} sim {links.Count(l => l.GetComponent<Rigidbody2D>().simulated)}");
+        Console.WriteLine($"started {Game.LevelStarted} sim {links.Count(l => l.GetComponent<Rigidbody2D>().simulated)}");
         Engine.ReportContact(Game.PlayerInstance.GetComponent<Collider2D>(), C("Boulder"), 1);
         Wait(0.1f);
-        o.WriteLine($"deaths {Game.levelDeaths} splats {UnityEngine.Object.FindObjectsOfType<BloodSplat>().Length}");
+        Console.WriteLine($"deaths {Game.levelDeaths} splats {UnityEngine.Object.FindObjectsOfType<BloodSplat>().Length}");
         Wait(3);
-        o.WriteLine($"deaths {Game.levelDeaths} started {Game.LevelStarted}");
+        Console.WriteLine($"deaths {Game.levelDeaths} started {Game.LevelStarted}");
 
         Game.Inst.StartRound(3); Wait(3);
         seg = Game.Inst.CurrentLevelSegment;
         var spray = seg.GetComponentInChildren<BeerAudio>(true);
-        o.WriteLine($"spray {spray.gameObject.activeSelf}");
+        Console.WriteLine($"spray {spray.gameObject.activeSelf}");
         Game.Inst.CurrentLevelSegment.HintUsed = true;
         Draw(-4, 1.6f, 0, 1.6f);
         Wait(2.5f);
-        o.WriteLine($"spray {spray.gameObject.activeSelf} keg {AudioController.IsPlaying("SFX_Obstacle_Keg_Erupt")}");
+        Console.WriteLine($"spray {spray.gameObject.activeSelf} keg {AudioController.PlayLog.Contains("SFX_Obstacle_Keg_Erupt")}");
         Engine.ReportContact(Game.PlayerInstance.GetComponent<Collider2D>(), C("HintTrigger"));
         Wait(1);
-        o.WriteLine($"paused {Game.Paused} hintIdx {seg.CurrentHintIndex} hintEnabled {seg.HintEnabled}");
+        Console.WriteLine($"paused {Game.Paused} hintIdx {seg.CurrentHintIndex} hintEnabled {seg.HintEnabled}");
         Draw(3.5f, 0.5f, 3.5f, -2.4f);
         Wait(0.5f);
-        o.WriteLine($"paused {Game.Paused} lead used {Game.LeadUsed} lines {DrawingManager.Inst.LineInstances.Count}");
+        Console.WriteLine($"paused {Game.Paused} lead used {Game.LeadUsed} lines {DrawingManager.Inst.LineInstances.Count}");
         Engine.ReportContact(Game.PlayerInstance.GetComponent<Collider2D>(), C("Sword"));
         Wait(0.1f);
-        o.WriteLine($"hud {PanelManager.Instance.IsScreenEnabled(PanelID.HUD)} bars {ViewportBars.Inst.gameObject.activeSelf} player {(bool)Game.PlayerInstance} segActive {seg.gameObject.activeSelf} cutscene {(bool)Game.CurrentDeathScene}");
+        Console.WriteLine($"hud {PanelManager.Instance.IsScreenEnabled(PanelID.HUD)} bars {ViewportBars.Inst.gameObject.activeSelf} player {(bool)Game.PlayerInstance} segActive {seg.gameObject.activeSelf} cutscene {(bool)Game.CurrentDeathScene}");
         Wait(3);
-        o.WriteLine($"hud {PanelManager.Instance.IsScreenEnabled(PanelID.HUD)} bars {ViewportBars.Inst.gameObject.activeSelf} player {(bool)Game.PlayerInstance} segActive {seg.gameObject.activeSelf} cutscene {(bool)Game.CurrentDeathScene} spray {spray.gameObject.activeSelf} deaths {Game.levelDeaths}");
+        Console.WriteLine($"hud {PanelManager.Instance.IsScreenEnabled(PanelID.HUD)} bars {ViewportBars.Inst.gameObject.activeSelf} player {(bool)Game.PlayerInstance} segActive {seg.gameObject.activeSelf} cutscene {(bool)Game.CurrentDeathScene} spray {spray.gameObject.activeSelf} deaths {Game.levelDeaths}");
 
-        Game.Inst.StartRound(4); Wait(3);
+        Game.Inst.StartQuickPlay(0, 1, 4); Wait(3);
         seg = Game.Inst.CurrentLevelSegment;
-        o.WriteLine($"hint shown at start {seg.HintEnabled}");
+        Console.WriteLine($"hint shown at start {seg.HintEnabled}");
         Draw(-4, -2.4f, 4, -2.4f);
         Wait(0.5f);
         Engine.ReportContact(Game.PlayerInstance.GetComponent<Collider2D>(), C("EraserHintTrigger"));
         Wait(1);
-        o.WriteLine($"ftue {PNL_HUD.EraserFtueActive} ts {Time.timeScale} paused {Game.Paused} fader {Fader.Inst.gameObject.activeSelf}");
+        Console.WriteLine($"ftue {PNL_HUD.EraserFtueActive} ts {Time.timeScale} paused {Game.Paused} fader {Fader.Inst.gameObject.activeSelf}");
         PNL_HUD.Inst.BtnSetErasing();
         Wait(0.5f);
         var te = DrawingManager.Inst.ftueEraserInstance;
-        o.WriteLine($"ftue {PNL_HUD.EraserFtueActive} ts {Time.timeScale} tut eraser {te.gameObject.activeSelf} {te.transform.position}");
+        Console.WriteLine($"ftue {PNL_HUD.EraserFtueActive} ts {Time.timeScale} tut eraser {te.gameObject.activeSelf} {te.transform.position}");
         Draw(1, 0, 1, -3);
-        o.WriteLine($"ftue {PNL_HUD.EraserFtueActive} paused {Game.Paused} lines {DrawingManager.Inst.LineInstances.Count} tut {te.gameObject.activeSelf}");
+        Console.WriteLine($"ftue {PNL_HUD.EraserFtueActive} paused {Game.Paused} lines {DrawingManager.Inst.LineInstances.Count} tut {te.gameObject.activeSelf}");
     }
 }
