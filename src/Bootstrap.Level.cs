@@ -94,6 +94,7 @@ public static partial class Bootstrap
         hint.SetPositions(new[] { new Vector3(-4, -2.4f, 0), new Vector3(4, -2.4f, 0) });
         segment.hintLines = new[] { hint };
         segment.additionalHintPrompt = Child("AdditionalHintPrompt", root.transform);
+        segment.additionalHintPrompt.SetActive(false);
         return root;
     }
 

@@ -6,10 +6,10 @@ public static partial class Bootstrap
     const float CardWidth = 1200, CardHeight = 600, ScratchieItemSize = 160;
 
     // The scratch card screen. The mask is centred on the screen in canvas units (screen pixels at
-    // 1080 high), as ScratchieMask maps the pointer without a camera. With anchors at the centre
-    // here, the card's holder sits at the card's bottom-left corner and an item's image at its
-    // item's top-right, so sums of anchored positions measure from bottom-left corners as the mask's
-    // texture does.
+    // 1080 high), as ScratchieMask maps the pointer without a camera. Anchors sit at the centre
+    // here, so the card's holder sits at the card's bottom-left corner and an item's image is
+    // offset by half its size: sums of anchored positions then measure from bottom-left corners,
+    // as the mask's texture does.
     static partial void MakeScratchie(Panel[] panels)
     {
         var panel = panels[(int)PanelID.Scratchie];
@@ -21,8 +21,6 @@ public static partial class Bootstrap
         screen.watchAdsDouble.transform.SetParent(screen.watchAdsButton.transform, false);
         Label(screen.watchAdsUnlockAll, "Watch a video to reveal the rest");
         Label(screen.watchAdsDouble, "Watch a video to double");
-        screen.timeLimit = 10;
-        screen.numObjectsToSpawn = 4;
         screen.spriteRevealPixelThreshold = 0.2f;
         screen.scratchRadius = 40;
         screen.watchAdsCountdownTime = 5;

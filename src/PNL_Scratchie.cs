@@ -163,7 +163,7 @@ public class PNL_Scratchie : MonoBehaviour
 
         // Overwrites whatever the flyouts added so far, so a session cut short still pays the full
         // amount recorded by AddRewardToTotal.
-        //x
+        Game.TotalCoins = targetCoins;
         Game.HintsAvailable = targetHints;
 
         Pooling.Recycle(CurrentScratchie);
@@ -355,7 +355,7 @@ public class PNL_Scratchie : MonoBehaviour
                 for (int i = 0; i < rewardInstances.Count; i++)
                 {
                     rewardInstances[i].gameObject.SetActive(true);
-                    if (false) AddRewardToTotal(rewardInstances[i].Spawner.SpawnInstance.Reward);
+                    AddRewardToTotal(rewardInstances[i].Spawner.SpawnInstance.Reward);
                     StartCoroutine(DoFlyouts(rewardInstances[i].Spawner.SpawnInstance.Reward, rewardInstances[i].typeObjects[0].transform));
                 }
             }

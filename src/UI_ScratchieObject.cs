@@ -90,7 +90,7 @@ public class UI_ScratchieObject : PooledObject
                         
                         // A cell covered by an opaque part of an obstruction is excluded, so
                         // hidden parts under other images need not be scratched.
-                        if(result > 2)
+                        if(result >= PNL_Scratchie.Inst.spriteAlphaThreshold)
                         {
                             pixelStates[x,y] = PixelState.Empty;
                             overlap = true;
