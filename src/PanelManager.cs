@@ -130,6 +130,9 @@ public class PanelManager : MonoBehaviour
         // The nav bar may not have woken yet at launch.
         if (PNL_Nav.Inst)
             PNL_Nav.Inst.Show(GetNavMenu(id));
+        // A screen with a way back or home brings the nav bar back where a minigame hid it.
+        if (GetNavMenu(id).showBackButton || GetNavMenu(id).showHomeButton)
+            panels[(int)PanelID.Nav].gameObject.SetActive(true);
         AnalyticsManager.SendScreenVisitEvent(id);
     }
 

@@ -149,11 +149,11 @@ public class DeathTests : GameTest
 
         Touch("Boulder", "Crate", 5);
         Assert.False(crate.activeSelf);
-        Assert.Single(Object.FindObjectsOfType<TimedDestroy>().Where(t => t.name.StartsWith("CrateDebris")));
+        Assert.Single(Object.FindObjectsOfType<TimedDestroy>(), t => t.name.StartsWith("CrateDebris"));
 
         PNL_HUD.Inst.ResetLevel();
         Wait(3);
         Assert.True(crate.activeSelf);
-        Assert.Empty(Object.FindObjectsOfType<TimedDestroy>().Where(t => t.name.StartsWith("CrateDebris")));
+        Assert.DoesNotContain(Object.FindObjectsOfType<TimedDestroy>(), t => t.name.StartsWith("CrateDebris"));
     }
 }
