@@ -11,12 +11,5 @@ namespace UnityEngine
             this.center = center;
             this.size = size;
         }
-
-        public Vector3 extents { get { return size * 0.5f; } }
-
-        public override string ToString()
-        {
-            return "Center: " + center + ", Extents: " + extents;
-        }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's LayerMask: a bit mask of layers, and the project's layer names.
+// Stand-in for the Unity engine's LayerMask: the project's layer names and numbers.
 namespace UnityEngine
 {
     [System.Serializable]
@@ -11,14 +11,9 @@ namespace UnityEngine
             "Drawing", "Wall", "OnDraw"
         };
 
-        public int value;
-
         public static int NameToLayer(string layerName)
         {
             return string.IsNullOrEmpty(layerName) ? -1 : System.Array.IndexOf(layerNames, layerName);
         }
-
-        public static implicit operator int(LayerMask mask) { return mask.value; }
-        public static implicit operator LayerMask(int intVal) { return new LayerMask { value = intVal }; }
     }
 }

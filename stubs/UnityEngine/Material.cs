@@ -30,7 +30,6 @@ namespace UnityEngine
         public int GetInt(string name) { return ints.TryGetValue(name, out int v) ? v : 0; }
 
         public void SetTextureScale(string name, Vector2 value) { textureScales[name] = value; }
-        public Vector2 GetTextureScale(string name) { return textureScales.TryGetValue(name, out Vector2 v) ? v : Vector2.one; }
 
         public void SetTextureOffset(string name, Vector2 value) { textureOffsets[name] = value; }
         public Vector2 GetTextureOffset(string name) { return textureOffsets.TryGetValue(name, out Vector2 v) ? v : Vector2.zero; }

@@ -11,7 +11,7 @@ namespace UnityEngine
         }
 
         /// <summary>0 to 1, both ends included.</summary>
-        public static float value { get { return rng.Next(0, 16777217) / 16777216f; } }
+        static float value { get { return rng.Next(0, 16777217) / 16777216f; } }
 
         /// <summary>A float from min to max, both ends included.</summary>
         public static float Range(float minInclusive, float maxInclusive)

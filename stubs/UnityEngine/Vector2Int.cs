@@ -2,7 +2,7 @@
 namespace UnityEngine
 {
     [System.Serializable]
-    public struct Vector2Int : System.IEquatable<Vector2Int>
+    public struct Vector2Int
     {
         public int x;
         public int y;
@@ -15,14 +15,6 @@ namespace UnityEngine
 
         public static Vector2Int zero { get { return new Vector2Int(0, 0); } }
 
-        public static bool operator ==(Vector2Int a, Vector2Int b) { return a.x == b.x && a.y == b.y; }
-        public static bool operator !=(Vector2Int a, Vector2Int b) { return !(a == b); }
-
-        public static implicit operator Vector2(Vector2Int v) { return new Vector2(v.x, v.y); }
-
-        public bool Equals(Vector2Int other) { return x == other.x && y == other.y; }
-        public override bool Equals(object other) { return other is Vector2Int v && Equals(v); }
-        public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2); }
         public override string ToString() { return "(" + x + ", " + y + ")"; }
     }
 }
