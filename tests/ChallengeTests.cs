@@ -32,22 +32,6 @@ public class ChallengeTests : GameTest
         Wait(1);
     }
 
-    // As in PlayTests: a stroke along the hint's height, then the player at the goal.
-    static void Draw(float x0, float x1)
-    {
-        var from = Camera.main.WorldToScreenPoint(new Vector3(x0, -2.4f, 0));
-        var to = Camera.main.WorldToScreenPoint(new Vector3(x1, -2.4f, 0));
-        Engine.SetMouse(from.x, from.y, true);
-        Wait(0.1f);
-        Engine.SetMouse(to.x, to.y);
-        Wait(0.1f);
-        Engine.SetMouseButton(false);
-        Wait(0.1f);
-        Engine.ReportContact(Game.PlayerInstance.GetComponent<Collider2D>(),
-            Game.Inst.CurrentLevelSegment.GetComponentInChildren<GoalArea>().GetComponent<Collider2D>());
-        Wait(5);
-    }
-
     static UI_LevelButton_Challenge[] Buttons => PNL_DailyChallenges.CurrentButtons.Cast<UI_LevelButton_Challenge>().ToArray();
 
     [Fact]
@@ -72,6 +56,7 @@ public class ChallengeTests : GameTest
         Wait(3);
         Assert.Equal("Daily Challenge", PNL_HUD.Inst.levelText.textLabel.text);
         Draw(-4, 3);
+        ReachGoal();
 
         Assert.Equal("Daily challenge complete!", PNL_EOR.Inst.levelNumtext.textLabel.text);
         Assert.Equal(3, DailyChallenges.Inst.GetStarRating(0));

@@ -8,18 +8,6 @@ public class DeathTests : GameTest
     // Level 3 of a sketchbook holds the boulder, its chain and the breakable crate.
     const int BoulderLevel = 2;
 
-    static void Draw(float x0, float y0, float x1, float y1)
-    {
-        var from = Camera.main.WorldToScreenPoint(new Vector3(x0, y0, 0));
-        var to = Camera.main.WorldToScreenPoint(new Vector3(x1, y1, 0));
-        Engine.SetMouse(from.x, from.y, true);
-        Wait(0.1f);
-        Engine.SetMouse(to.x, to.y);
-        Wait(0.1f);
-        Engine.SetMouseButton(false);
-        Wait(0.1f);
-    }
-
     static Collider2D Part(string name)
     {
         return Game.Inst.CurrentLevelSegment.GetComponentsInChildren<Collider2D>(true).First(c => c.name == name);

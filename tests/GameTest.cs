@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using DWTD4;
 using UnityEngine;
 
 /// <summary>
@@ -22,6 +23,37 @@ public abstract class GameTest : IDisposable
     protected static void Wait(float seconds)
     {
         Engine.RunSeconds(seconds);
+    }
+
+    // A finger stroke between two screen points.
+    protected static void Stroke(Vector2 from, Vector2 to)
+    {
+        Engine.SetMouse(from.x, from.y, true);
+        Wait(0.1f);
+        Engine.SetMouse(to.x, to.y);
+        Wait(0.1f);
+        Engine.SetMouseButton(false);
+        Wait(0.1f);
+    }
+
+    // A stroke between two world points.
+    protected static void Draw(float x0, float y0, float x1, float y1)
+    {
+        Stroke(Camera.main.WorldToScreenPoint(new Vector3(x0, y0, 0)), Camera.main.WorldToScreenPoint(new Vector3(x1, y1, 0)));
+    }
+
+    // A stroke along y = -2.4, the height of the levels' hint.
+    protected static void Draw(float x0, float x1)
+    {
+        Draw(x0, -2.4f, x1, -2.4f);
+    }
+
+    // The physics engine reports the player at the goal.
+    protected static void ReachGoal(float wait = 5)
+    {
+        Engine.ReportContact(Game.PlayerInstance.GetComponent<Collider2D>(),
+            Game.Inst.CurrentLevelSegment.GetComponentInChildren<GoalArea>().GetComponent<Collider2D>());
+        Wait(wait);
     }
 
     protected static bool Shown(PanelID id)

@@ -4,26 +4,6 @@ using Xunit;
 
 public class PlayTests : GameTest
 {
-    // A stroke along y = -2.4 (the height of the levels' hint), from x0 to x1 in world units.
-    static void Draw(float x0, float x1)
-    {
-        var from = Camera.main.WorldToScreenPoint(new Vector3(x0, -2.4f, 0));
-        var to = Camera.main.WorldToScreenPoint(new Vector3(x1, -2.4f, 0));
-        Engine.SetMouse(from.x, from.y, true);
-        Wait(0.1f);
-        Engine.SetMouse(to.x, to.y);
-        Wait(0.1f);
-        Engine.SetMouseButton(false);
-        Wait(0.1f);
-    }
-
-    static void ReachGoal()
-    {
-        Engine.ReportContact(Game.PlayerInstance.GetComponent<Collider2D>(),
-            Game.Inst.CurrentLevelSegment.GetComponentInChildren<GoalArea>().GetComponent<Collider2D>());
-        Wait(5);
-    }
-
     void PlayLevelOne(float length)
     {
         Launch();

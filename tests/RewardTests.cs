@@ -22,17 +22,8 @@ public class RewardTests : GameTest
     // Draws the bridge with the given length (7 gives three stars, 10 two) and reaches the goal.
     static void Win(float length, float wait = 5)
     {
-        var from = Camera.main.WorldToScreenPoint(new Vector3(-4, -2.4f, 0));
-        var to = Camera.main.WorldToScreenPoint(new Vector3(-4 + length, -2.4f, 0));
-        Engine.SetMouse(from.x, from.y, true);
-        Wait(0.1f);
-        Engine.SetMouse(to.x, to.y);
-        Wait(0.1f);
-        Engine.SetMouseButton(false);
-        Wait(0.1f);
-        Engine.ReportContact(Game.PlayerInstance.GetComponent<Collider2D>(),
-            Game.Inst.CurrentLevelSegment.GetComponentInChildren<GoalArea>().GetComponent<Collider2D>());
-        Wait(wait);
+        Draw(-4, -4 + length);
+        ReachGoal(wait);
     }
 
     [Fact]

@@ -34,16 +34,6 @@ public class ScratchieTests : GameTest
         Assert.True(Shown(PanelID.Scratchie));
     }
 
-    static void Stroke(Vector2 from, Vector2 to)
-    {
-        Engine.SetMouse(from.x, from.y, true);
-        Wait(0.1f);
-        Engine.SetMouse(to.x, to.y);
-        Wait(0.1f);
-        Engine.SetMouseButton(false);
-        Wait(0.1f);
-    }
-
     // A stroke across an item at a height above its bottom edge, in screen pixels (canvas units).
     static void StrokeAcross(UI_ScratchieObject item, float height)
     {
