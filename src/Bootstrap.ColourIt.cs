@@ -27,14 +27,6 @@ public static partial class Bootstrap
         Fill(select.levelButtonPrefab);
 
         var screen = Screen<PNL_ColourIt>(panels[(int)PanelID.ColourIt], new NavMenuPanel());
-        // The colouring screen hides the nav bar; its way back brings the bar back with the chooser.
-        var nav = screen.GetComponent<NavMenuPanel>();
-        nav.overrideBackButton = true;
-        nav.backButtonEvent.AddListener(() =>
-        {
-            PanelManager.Instance.NavigateBack();
-            PanelManager.Instance.EnableScreen(PanelID.Nav);
-        });
         float[] hues = { 0f, 0.15f, 0.33f, 0.6f };
         screen.colourPalettes = new PNL_ColourIt.ColourPalette[hues.Length];
         screen.colourButtons = new UI_ColourButton[hues.Length];

@@ -33,19 +33,11 @@ public static partial class Bootstrap
         button.objectHolder.sizeDelta = new Vector2(2, 2);
         button.starFills = new GameObject[3];
         for (int i = 0; i < 3; i++)
-            button.starFills[i] = DrawInLabel("Star" + (i + 1), button.transform, "*");
-        button.lockedStateObjects = new[] { DrawInLabel("Locked", button.transform, "Locked") };
+            button.starFills[i] = Label(Child("Star" + (i + 1), button.transform), "*").gameObject;
+        button.lockedStateObjects = new[] { Label(Child("Locked", button.transform), "Locked").gameObject };
         select.levelButtonPrefab = button;
 
         var play = Screen<PNL_DrawIn>(panels[(int)PanelID.DrawIn], new NavMenuPanel(), "coinsEarnedText");
-        // Next after the last drawing goes back through the nav bar, which the play screen hides.
-        var nav = play.GetComponent<NavMenuPanel>();
-        nav.overrideBackButton = true;
-        nav.backButtonEvent.AddListener(() =>
-        {
-            PanelManager.Instance.NavigateBack();
-            PanelManager.Instance.EnableScreen(PanelID.Nav);
-        });
         play.playerLine = Add<LineRenderer>("PlayerLine", play.transform);
         play.levelText.csvLineNo = (int)LocIDs.Level_Number;
         play.finishPos = new Vector2(0, 1);
@@ -56,17 +48,17 @@ public static partial class Bootstrap
         play.nextButton.transform.SetParent(eor, false);
         foreach (var part in new Component[] { play.prizeSlider, play.currentPrizeLevelText, play.nextPrizeLevelText })
             part.transform.SetParent(eor, false);
-        DrawInLabel("Failed", play.failContainer.transform, "Try again");
+        Label(Child("Failed", play.failContainer.transform), "Try again");
         play.coinsEarnedText = Add<Text>("CoinsEarned", Child("CoinsEarnedDisplay", play.starContainer.transform).transform);
         play.bonusStarButtons = new GameObject[3];
         play.starFillAnims = new Animator[3];
         for (int i = 0; i < 3; i++)
         {
-            play.starFillAnims[i] = DrawInLabel("Star" + (i + 1), play.starContainer.transform, "*").AddComponent<Animator>();
-            play.bonusStarButtons[i] = DrawInLabel("BonusStar" + (i + 1), play.starContainer.transform, "+1 star (video)");
+            play.starFillAnims[i] = Label(Child("Star" + (i + 1), play.starContainer.transform), "*").gameObject.AddComponent<Animator>();
+            play.bonusStarButtons[i] = Label(Child("BonusStar" + (i + 1), play.starContainer.transform), "+1 star (video)").gameObject;
             play.bonusStarButtons[i].SetActive(false);
         }
-        play.textPopups = Array.ConvertAll(ratings, r => DrawInLabel(r, eor, r));
+        play.textPopups = Array.ConvertAll(ratings, r => Label(Child(r, eor), r).gameObject);
         play.eorPfx = new GameObject[4];
         for (int i = 0; i < play.eorPfx.Length; i++)
             play.eorPfx[i] = Child("Pfx_" + ratings[i + 1], eor);
@@ -93,13 +85,6 @@ public static partial class Bootstrap
             line.positionCount = drawing.verts.Length;
             line.SetPositions(Array.ConvertAll(drawing.verts, v => (Vector3)v));
         }
-        return go;
-    }
-
-    static GameObject DrawInLabel(string name, Transform parent, string text)
-    {
-        var go = Child(name, parent);
-        go.AddComponent<Text>().text = text;
         return go;
     }
 }

@@ -13,15 +13,15 @@ public static partial class Bootstrap
             "buttonHolder", "textCoinPrice", "adCostObject", "adWatchRequirement");
         select.lightBgSprite = select.darkBgSprite = blank;
         select.buyIapButton.SetActive(false);
-        select.equippedButton.AddComponent<Text>().text = "Equipped";
-        select.equipButton.AddComponent<Text>().text = "Equip";
+        Label(select.equippedButton, "Equipped");
+        Label(select.equipButton, "Equip");
         select.textCoinPrice = Add<Text>("textCoinPrice", select.buyCoinsButton.transform);
         select.adCostObject = Child("adCostObject", select.watchAdsButton.transform);
         select.adWatchRequirement = Add<Text>("adWatchRequirement", select.adCostObject.transform);
         var rarities = (StoreItemRarity[])Enum.GetValues(typeof(StoreItemRarity));
         select.rarityBanners = new GameObject[rarities.Length];
         for (int i = 0; i < rarities.Length; i++)
-            (select.rarityBanners[i] = Child("Banner_" + rarities[i], panel.transform)).AddComponent<Text>().text = rarities[i].ToString();
+            Label(select.rarityBanners[i] = Child("Banner_" + rarities[i], panel.transform), rarities[i].ToString());
 
         var scroll = select.scroll = Add<ScrollSnap>("Scroll", panel.transform);
         scroll.buttonScroll = scroll.gameObject.AddComponent<ScrollRect>();

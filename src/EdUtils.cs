@@ -268,20 +268,12 @@ public static class EdUtils
     /// </summary>
     public static T[] Shuffled<T>(this T[] array)
     {
-        T[] copy = (T[])array.Clone();
-        for (int i = copy.Length - 1; i > 0; i--)
-        {
-            int j = Random.Range(0, i + 1);
-            T temp = copy[i];
-            copy[i] = copy[j];
-            copy[j] = temp;
-        }
-        return copy;
+        return Shuffle(new List<T>(array)).ToArray();
     }
 
     public static T GetRandom<T>(this T[] array)
     {
-        return array[Random.Range(0, array.Length)];
+        return array[GetRandomIndex(array)];
     }
 
     public static int GetRandomIndex<T>(this T[] array)

@@ -128,10 +128,11 @@ public class PanelManager : MonoBehaviour
     void OnTop(PanelID id)
     {
         // The nav bar may not have woken yet at launch.
+        var menu = GetNavMenu(id);
         if (PNL_Nav.Inst)
-            PNL_Nav.Inst.Show(GetNavMenu(id));
+            PNL_Nav.Inst.Show(menu);
         // A screen with a way back or home brings the nav bar back where a minigame hid it.
-        if (GetNavMenu(id).showBackButton || GetNavMenu(id).showHomeButton)
+        if (menu.showBackButton || menu.showHomeButton)
             panels[(int)PanelID.Nav].gameObject.SetActive(true);
         AnalyticsManager.SendScreenVisitEvent(id);
     }
