@@ -133,6 +133,11 @@ public class AdManager : MonoBehaviour
         // The callback is stored only after the 0.2 s wait, and CheckRewardCr invokes it only if
         // giveReward has been set by then.
         onRewardedAdSuccess = _onSuccess;
+        if (!AppicHub.IsRewardVideoAvailable())
+        {
+            Inst.AdEnd();
+            AudioController.UnpauseAll();
+        }
         AppicHub.ShowRewardVideo(() => { Inst.RewardedAdSuccessful(); Inst.AdEnd(); AudioController.UnpauseAll(); }, () => { Inst.AdEnd(); AudioController.UnpauseAll(); });
     }
 
@@ -203,6 +208,11 @@ public class AdManager : MonoBehaviour
         Inst.AdStart();
 
         yield return new WaitForSeconds(0.2f);
+        if (!AppicHub.IsInterstitialAvailable(AppicHub.GetInterstitialId(0)))
+        {
+            Inst.AdEnd();
+            AudioController.UnpauseAll();
+        }
         AppicHub.ShowInterstitial("", () => { Inst.AdEnd(); AudioController.UnpauseAll(); });
     }
 }

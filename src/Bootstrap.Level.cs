@@ -211,6 +211,10 @@ public static partial class Bootstrap
         hud.leadSliderRt = hud.leadSlider.GetComponent<RectTransform>();
         hud.leadSliderRt.sizeDelta = new Vector2(400, 40);
         hud.scratchieFlyoutPrefab = Prefab("ScratchieFlyout").AddComponent<PooledObject>().gameObject;
+        hud.scratchieDisplay.SetActive(false);
+        hud.eraserPulseScale = 0.2f;
+        hud.eraserPulseSpeed = 6f;
+        hud.eraserSpeed = 2f;
     }
 
     static void MakeEor(Panel panel)

@@ -128,6 +128,24 @@ public class MenuTests : GameTest
     }
 
     [Fact]
+    public void TheNewFirstSketchbookKeepsItsRatedLevelsUnlocked()
+    {
+        Launch(() =>
+        {
+            PlayerPrefs.SetInt("FirstBoot", 0);
+            PlayerPrefs.SetInt("NewFtueSketchbookGroup", 1);
+            PlayerPrefs.SetInt("StarRating_0_0_0", 3);
+        });
+        Assert.Same(Game.Inst.newFtueSketchbook, Game.Inst.CurrentSketchbook);
+        Open(PanelID.GameSelect, PanelID.LevelSelect);
+
+        Buttons<UI_LevelButton>(PNL_LevelSelect.Inst.levelButtonHolder)[0].BtnPlayLevel();
+        Wait(2);
+        Assert.True(Shown(PanelID.HUD));
+        Assert.Equal(0, Game.Inst.CurrentLevelIndex);
+    }
+
+    [Fact]
     public void TheNavBarsBackFollowsTheHistory()
     {
         LaunchToGameSelect(1);

@@ -151,6 +151,22 @@ public class StoreTests : GameTest
     }
 
     [Fact]
+    public void AVideoThatIsNotThereGivesNothingAndGivesTheSoundBack()
+    {
+        Launch();
+        APSDKHost.NextAdResult = AdResult.None;
+        Popups.PopupOrQueue(PopupIDs.NoCoins);
+
+        Popups.popupPanel.BtnCoinBoostAd();
+        Wait(1);
+
+        Assert.False(Store.Inst.CoinBoostActive);
+        Assert.False(AdManager.AdActive);
+        Assert.Equal(1f, AudioController.GetCategoryVolume("SFX"));
+        Assert.Equal(1f, AudioController.GetCategoryVolume("Music"));
+    }
+
+    [Fact]
     public void AnInterstitialRespectsEachOfItsConditions()
     {
         Launch();

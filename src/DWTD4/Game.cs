@@ -457,6 +457,7 @@ namespace DWTD4
         public void SetNewFtueSketchbook()
         {
             seasonDefinitions[0].sketchbookDefinitions[0] = newFtueSketchbook;
+            UpdateStarSystem();
         }
 
         public void FindSeasonEntryPoint()
