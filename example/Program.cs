@@ -54,9 +54,11 @@ public static class Program
                 Click(words);
                 break;
             case "down":
+                Engine.SetPointerOverUI(OverUI());
                 Engine.SetMouse(Number(words[1]), Number(words[2]), true);
                 break;
             case "move":
+                Engine.SetPointerOverUI(OverUI());
                 Engine.SetMouse(Number(words[1]), Number(words[2]));
                 break;
             case "up":
@@ -69,7 +71,13 @@ public static class Program
                 Engine.SetKey(key, false);
                 break;
             case "touch":
-                Engine.ReportContact(FindCollider(words[1]), FindCollider(words[2]), words.Length > 3 ? Number(words[3]) : 0f);
+                Engine.ReportContact(Find<Collider2D>(words[1]), Find<Collider2D>(words[2]), words.Length > 3 ? Number(words[3]) : 0f);
+                break;
+            case "block":
+                Engine.HoldBody(Find<Rigidbody2D>(words[1]), words[2] == "on");
+                break;
+            case "remote":
+                Engine.RaiseRemoteSettingsUpdated();
                 break;
             case "wait":
                 Engine.RunSeconds(Number(words[1]), FrameTime);
@@ -99,7 +107,28 @@ public static class Program
         return float.Parse(s, CultureInfo.InvariantCulture);
     }
 
-    // click Type[N].Method args: a button's onClick on the N-th active, enabled component of that type.
+    // A screen other than the HUD and its overlays, or a popup, covers the level.
+    static bool OverUI()
+    {
+        var manager = PanelManager.Instance;
+        if (!manager)
+            return false;
+        var level = new[] { PanelID.HUD, PanelID.Nav, PanelID.Currency };
+        return manager.popupController.isActiveAndEnabled
+            || Enumerable.Range(0, manager.panels.Length).Any(i => manager.panels[i] && manager.panels[i].gameObject.activeSelf && !level.Contains((PanelID)i));
+    }
+
+    // A finger taps the screen's bottom-left corner, on UI and off every play area.
+    static void Tap()
+    {
+        Engine.SetPointerOverUI(true);
+        Engine.SetMouse(0, 0, true);
+        Engine.RunSeconds(0.15f, FrameTime);
+        Engine.SetMouseButton(false);
+    }
+
+    // click Type[N].Method args: a button's onClick on the N-th active, enabled component of that
+    // type (else an inactive one in the scene), after a tap; a static method needs no component.
     static void Click(string[] words)
     {
         string target = words[1];
@@ -113,17 +142,32 @@ public static class Program
             typePart = typePart.Substring(0, bracket);
         }
         Type type = FindType(typePart);
-        var components = Engine.FindComponents(type, false).Where(c => !(c is Behaviour b) || b.isActiveAndEnabled).ToList();
-        if (index >= components.Count)
-            throw new Exception("no active " + typePart + "[" + index + "]");
         string[] args = words.Skip(2).ToArray();
-        MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance)
+        MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
             .First(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length);
         var parameters = method.GetParameters();
         object[] values = new object[parameters.Length];
         for (int i = 0; i < parameters.Length; i++)
             values[i] = i < args.Length ? Convert(args[i], parameters[i].ParameterType) : parameters[i].DefaultValue;
-        method.Invoke(components[index], values);
+        Component component = null;
+        if (!method.IsStatic)
+        {
+            var components = Engine.FindComponents(type, false).Where(c => !(c is Behaviour b) || b.isActiveAndEnabled).ToList();
+            if (components.Count == 0)
+                components = Engine.FindComponents(type, true).Where(c => Root(c.transform).gameObject.activeSelf).ToList();
+            if (index >= components.Count)
+                throw new Exception("no " + typePart + "[" + index + "]");
+            component = components[index];
+        }
+        Tap();
+        object result = method.Invoke(component, values);
+        if (method.ReturnType != typeof(void))
+            Console.WriteLine("= " + (result is Texture t ? t.width + " x " + t.height : result));
+    }
+
+    static Transform Root(Transform t)
+    {
+        return t.parent ? Root(t.parent) : t;
     }
 
     static object Convert(string value, Type type)
@@ -151,12 +195,12 @@ public static class Program
         return name;
     }
 
-    static Collider2D FindCollider(string name)
+    static T Find<T>(string name) where T : Component
     {
-        var go = Engine.AllGameObjects().FirstOrDefault(g => g.activeInHierarchy && BaseName(g.name) == name && g.GetComponent<Collider2D>() != null);
+        var go = Engine.AllGameObjects().FirstOrDefault(g => g.activeInHierarchy && BaseName(g.name) == name && g.GetComponent<T>() != null);
         if (go == null)
-            throw new Exception("no active object " + name + " with a collider");
-        return go.GetComponent<Collider2D>();
+            throw new Exception("no active object " + name + " with a " + typeof(T).Name);
+        return go.GetComponent<T>();
     }
 
     static void Show()
@@ -172,6 +216,8 @@ public static class Program
             + (Game.IsInDailyChallenge ? " (daily challenge)" : ""));
         Console.WriteLine("lead left: " + Game.LeadLeft.ToString("0.00", CultureInfo.InvariantCulture) + "  drawn lines: " + DrawingManager.Inst.LineInstances.Count
             + "  deaths: " + Game.levelDeaths);
+        Console.WriteLine("sound: SFX " + AudioController.GetCategoryVolume("SFX") + "  Music " + AudioController.GetCategoryVolume("Music")
+            + (AudioController.Paused ? "  (paused)" : "") + (AdManager.AdActive ? "  ad active" : ""));
         foreach (var slider in Engine.FindComponents(typeof(Slider), false).Cast<Slider>())
             Console.WriteLine("  [" + Path(slider.transform) + "] = " + slider.value.ToString("0.00", CultureInfo.InvariantCulture));
         foreach (var text in Engine.FindComponents(typeof(Text), false).Cast<Text>())
@@ -179,6 +225,8 @@ public static class Program
             if (text.enabled && !string.IsNullOrEmpty(text.text))
                 Console.WriteLine("  " + Path(text.transform) + ": " + text.text.Replace("\n", " / "));
         }
+        foreach (string label in Engine.GuiLabels)
+            Console.WriteLine("  (on screen) " + label.Replace("\n", " / "));
     }
 
     static string Path(Transform t)

@@ -56,18 +56,24 @@ public class DeathTests : GameTest
     }
 
     [Fact]
-    public void TheDeathCountdownKillsABlockedPlayer()
+    public void TheDeathCountdownKillsABlockedPlayerAndStopsWhenItMovesAgain()
     {
         StartLevel();
-        // The physics engine would stop a player walking into a wall.
-        Game.PlayerInstance.walkSpeed = 0;
+        Engine.HoldBody(Game.PlayerInstance.rb, true);
         Wait(1.1f);
 
         Assert.True(PNL_HUD.Inst.countdownText.enabled);
         Assert.Equal("2", PNL_HUD.Inst.countdownText.text);
         Assert.Equal(0, Game.levelDeaths);
 
-        Wait(2);
+        Engine.HoldBody(Game.PlayerInstance.rb, false);
+        Wait(0.1f);
+        Assert.False(PNL_HUD.Inst.countdownText.enabled);
+        Engine.HoldBody(Game.PlayerInstance.rb, true);
+        Wait(2.5f);
+        Assert.Equal(0, Game.levelDeaths);
+
+        Wait(1);
         Assert.Equal(1, Game.levelDeaths);
         Assert.False(PNL_HUD.Inst.countdownText.enabled);
     }

@@ -40,6 +40,22 @@ public class PlayTests : GameTest
     }
 
     [Fact]
+    public void DrawingOverLevelSelectStartsNoStroke()
+    {
+        Launch();
+        PNL_MainMenu.Inst.BtnTapToPlay();
+        Wait(3);
+        PanelManager.Instance.SwitchToScreen(PanelID.HUD, PanelID.LevelSelect);
+        Wait(1);
+
+        Engine.SetPointerOverUI(true);
+        Draw(-4, 3);
+
+        Assert.Empty(DrawingManager.Inst.LineInstances);
+        Assert.False(Game.LevelStarted);
+    }
+
+    [Fact]
     public void ReachingTheGoalSavesTheRatingAndPaysTheCoinsOnce()
     {
         PlayLevelOne(7);

@@ -27,6 +27,23 @@ public class RewardTests : GameTest
     }
 
     [Fact]
+    public void TheEarlyNextAfterAWinKeepsEveryCoinOfTheRound()
+    {
+        Play();
+        Win(7, 2);
+        // The finger that taps Next goes down on the button first.
+        Engine.SetPointerOverUI(true);
+        Engine.SetMouse(0, 0, true);
+        Wait(0.15f);
+        Engine.SetMouseButton(false);
+        PNL_EOR.Inst.BtnNextLevel();
+        Wait(1);
+
+        Assert.Equal(200, Game.TotalCoins);
+        Assert.Equal(1, Game.Inst.CurrentLevelIndex);
+    }
+
+    [Fact]
     public void ABonusStarRaisesTheSavedRatingByOne()
     {
         Play();

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's Application: a desktop player by default (the host may switch
-// platform and editor mode); OpenURL is recorded and printed, Quit asks the host loop to end;
+// platform and editor mode); the product name is PRODUCT_NAME from the environment, else "Game"; OpenURL is recorded and printed, Quit asks the host loop to end;
 // logMessageReceived hears what Debug logs.
 using System.IO;
 
@@ -14,7 +14,8 @@ namespace UnityEngine
         public static bool isPlaying => true;
         public static bool isFocused { get; internal set; } = true;
         public static RuntimePlatform platform { get; internal set; } = RuntimePlatform.LinuxPlayer;
-        public static string productName => "Game";
+        // The name the build is made under.
+        public static string productName => System.Environment.GetEnvironmentVariable("PRODUCT_NAME") ?? "Game";
         public static string identifier => "com.DefaultCompany.Game";
         public static int targetFrameRate { get; set; } = -1;
 

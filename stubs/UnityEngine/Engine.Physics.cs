@@ -27,6 +27,15 @@ namespace UnityEngine
             return true;
         }
 
+        /// <summary>While held, the body's velocity reads 0 after each physics step, as against a wall.</summary>
+        public static void HoldBody(Rigidbody2D body, bool held)
+        {
+            if (held)
+                Physics2D.heldBodies.Add(body);
+            else
+                Physics2D.heldBodies.Remove(body);
+        }
+
         public static void EndContact(Collider2D a, Collider2D b)
         {
             Physics2D.contacts.RemoveAll(p => p.a == a && p.b == b || p.a == b && p.b == a);

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's Physics2D (no simulation): contacts are the ones the host
-// reports (Engine.ReportContact); each step only moves target joints to their targets and sends
-// OnTriggerStay2D for current trigger contacts; Raycast finds colliders containing its origin.
+// reports (Engine.ReportContact); each step only moves target joints to their targets, holds still
+// the bodies the host holds (Engine.HoldBody) and sends OnTriggerStay2D for current trigger
+// contacts; Raycast finds colliders containing its origin.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -12,6 +13,7 @@ namespace UnityEngine
         static HashSet<int> ignoredLayerPairs = new HashSet<int>();
         internal static List<(Collider2D a, Collider2D b)> contacts = new List<(Collider2D a, Collider2D b)>();
         internal static List<TargetJoint2D> targetJoints = new List<TargetJoint2D>();
+        internal static HashSet<Rigidbody2D> heldBodies = new HashSet<Rigidbody2D>();
 
         public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
         {
@@ -76,6 +78,8 @@ namespace UnityEngine
         {
             foreach (TargetJoint2D joint in targetJoints.ToArray())
                 joint.MoveToTarget();
+            foreach (Rigidbody2D body in heldBodies)
+                body.velocity = Vector2.zero;
 
             contacts.RemoveAll(p => !Live(p.a) || !Live(p.b));
             foreach (var p in contacts.ToArray())
