@@ -13,6 +13,7 @@ public static class Program
 {
     const float FrameTime = 1f / 60f;
     const int FramesAfterCommand = 5;
+    static bool componentsScene;
 
     public static void Main(string[] args)
     {
@@ -21,11 +22,16 @@ public static class Program
         {
             if (args[i] == "--data")
                 data = args[i + 1];
+            if (args[i] == "--scene")
+                componentsScene = args[i + 1] == "components";
         }
 
         Engine.Reset();
         Engine.SetPersistentDataPath(System.IO.Path.GetFullPath(data));
-        Bootstrap.Load();
+        if (componentsScene)
+            ComponentsScene.Load();
+        else
+            Bootstrap.Load();
         Engine.RunSeconds(2f, FrameTime);
 
         string line;
@@ -68,6 +74,28 @@ public static class Program
                 Engine.Step(FrameTime);
                 Engine.SetKey(key, false);
                 break;
+            case "hold":
+            case "release":
+                Engine.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true), words[0] == "hold");
+                break;
+            case "touches":
+                // The first finger is also mouse button 0, as on a phone.
+                var fingers = Enumerable.Range(0, (words.Length - 1) / 2).Select(i => new Vector2(Number(words[1 + 2 * i]), Number(words[2 + 2 * i]))).ToArray();
+                Engine.SetTouches(fingers.Length > 0 ? fingers : null);
+                if (fingers.Length > 0)
+                    Engine.SetMouse(fingers[0].x, fingers[0].y, true);
+                else
+                    Engine.SetMouseButton(false);
+                break;
+            case "screen":
+                Engine.SetScreenSize(int.Parse(words[1]), int.Parse(words[2]));
+                break;
+            case "button":
+                var button = (Button)Engine.FindComponents(typeof(Button), false).FirstOrDefault(b => BaseName(b.name) == words[1]);
+                if (button == null)
+                    throw new Exception("no active button " + words[1]);
+                button.onClick.Invoke();
+                break;
             case "touch":
                 Engine.ReportContact(FindCollider(words[1]), FindCollider(words[2]), words.Length > 3 ? Number(words[3]) : 0f);
                 break;
@@ -81,7 +109,10 @@ public static class Program
                 APSDKHost.NextAdResult = (AdResult)Enum.Parse(typeof(AdResult), words[1], true);
                 return;
             case "show":
-                Show();
+                if (componentsScene)
+                    ComponentsScene.Show();
+                else
+                    Show();
                 return;
             case "quit":
                 Engine.Quit();
