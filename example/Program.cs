@@ -96,6 +96,7 @@ public static class Program
                 var button = (Button)Engine.FindComponents(typeof(Button), false).FirstOrDefault(b => BaseName(b.name) == words[1]);
                 if (button == null)
                     throw new Exception("no active button " + words[1]);
+                Tap();
                 button.onClick.Invoke();
                 break;
             case "touch":
