@@ -90,13 +90,7 @@ public static class ComponentsScene
                 + ", " + Format(width) + " x " + Format(Get(promo, "heightFactor")) + " of the screen")
                 + ", image " + (promo.GetComponent<Image>().enabled ? "on" : "off"));
         }
-        foreach (Text text in Engine.FindComponents(typeof(Text), false))
-        {
-            if (text.enabled && !string.IsNullOrEmpty(text.text))
-                Console.WriteLine("  " + text.name + ": " + text.text);
-        }
-        foreach (string label in Engine.GuiLabels)
-            Console.WriteLine("  GUI: " + label.Replace("\n", " / "));
+        Program.ShowTexts();
     }
 
     // A screen-space overlay canvas, as the engine keeps it: the size of the screen, centred on it.

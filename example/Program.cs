@@ -71,14 +71,14 @@ public static class Program
                 Engine.SetMouseButton(false);
                 break;
             case "key":
-                var key = (KeyCode)Enum.Parse(typeof(KeyCode), words[1], true);
+                var key = Key(words[1]);
                 Engine.SetKey(key, true);
                 Engine.Step(FrameTime);
                 Engine.SetKey(key, false);
                 break;
             case "hold":
             case "release":
-                Engine.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true), words[0] == "hold");
+                Engine.SetKey(Key(words[1]), words[0] == "hold");
                 break;
             case "touches":
                 // The first finger is also mouse button 0, as on a phone.
@@ -93,9 +93,7 @@ public static class Program
                 Engine.SetScreenSize(int.Parse(words[1]), int.Parse(words[2]));
                 break;
             case "button":
-                var button = (Button)Engine.FindComponents(typeof(Button), false).FirstOrDefault(b => BaseName(b.name) == words[1]);
-                if (button == null)
-                    throw new Exception("no active button " + words[1]);
+                var button = Find<Button>(words[1]);
                 Tap();
                 button.onClick.Invoke();
                 break;
@@ -132,6 +130,11 @@ public static class Program
         }
         for (int i = 0; i < FramesAfterCommand; i++)
             Engine.Step(FrameTime);
+    }
+
+    static KeyCode Key(string name)
+    {
+        return (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
     }
 
     static float Number(string s)
@@ -252,6 +255,12 @@ public static class Program
             + (AudioController.Paused ? "  (paused)" : "") + (AdManager.AdActive ? "  ad active" : ""));
         foreach (var slider in Engine.FindComponents(typeof(Slider), false).Cast<Slider>())
             Console.WriteLine("  [" + Path(slider.transform) + "] = " + slider.value.ToString("0.00", CultureInfo.InvariantCulture));
+        ShowTexts();
+    }
+
+    // The text of every active Text and the labels drawn on screen.
+    public static void ShowTexts()
+    {
         foreach (var text in Engine.FindComponents(typeof(Text), false).Cast<Text>())
         {
             if (text.enabled && !string.IsNullOrEmpty(text.text))

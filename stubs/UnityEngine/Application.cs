@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's Application: a desktop player by default (the host may switch
-// platform and editor mode); the product name is PRODUCT_NAME from the environment, else "Game"; OpenURL is recorded and printed, Quit asks the host loop to end;
-// logMessageReceived hears what Debug logs.
+// platform and editor mode); the product name is PRODUCT_NAME from the environment, else "Game";
+// OpenURL is recorded and printed, Quit asks the host loop to end; logMessageReceived hears what
+// Debug logs.
 using System.IO;
 
 namespace UnityEngine
