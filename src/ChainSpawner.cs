@@ -48,8 +48,8 @@ public class ChainSpawner : MonoBehaviour
                 //If there are going to be more lines
                 if (currentIndex < verts.Length - 2)
                 {
-                    //This is an angle
-                    var theta = Vector2.Angle(verts[currentIndex + 1] - verts[currentIndex], verts[currentIndex + 2] - verts[currentIndex + 1]);
+                    //This is the angle at the corner, in radians
+                    var theta = Vector2.Angle(verts[currentIndex] - verts[currentIndex + 1], verts[currentIndex + 2] - verts[currentIndex + 1]) * Mathf.Deg2Rad;
 
                     //This is a side - a known
                     var a = spriteWidth;

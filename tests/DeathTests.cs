@@ -133,6 +133,28 @@ public class DeathTests : GameTest
     }
 
     [Fact]
+    public void TheLinksOfAChainWithACornerMeetEndToEnd()
+    {
+        Launch();
+        PNL_MainMenu.Inst.BtnTapToPlay();
+        Wait(3);
+        var prefab = Resources.Load<GameObject>(Game.Inst.CurrentSketchbook.levelPaths[BoulderLevel].path);
+        prefab.GetComponentInChildren<ChainSpawner>(true).verts = new[] { new Vector2(2, 3.75f), new Vector2(2, 2.5f), new Vector2(3, 1.5f) };
+        Game.Inst.StartRound(BoulderLevel);
+        Wait(3);
+
+        var links = Game.Inst.CurrentLevelSegment.GetComponentsInChildren<ChainLink>();
+        Assert.True(links.Length > 3);
+        var half = Vector3.right * links[0].sprite.bounds.size.x / 2;
+        for (int i = 1; i < links.Length; i++)
+        {
+            var end = links[i - 1].transform.position + links[i - 1].transform.rotation * half;
+            var start = links[i].transform.position - links[i].transform.rotation * half;
+            Assert.True((end - start).magnitude < 0.001f, "link " + i);
+        }
+    }
+
+    [Fact]
     public void ABreakableBreaksOnAHardHitOnlyAndReturnsOnRestart()
     {
         StartLevel(BoulderLevel);
