@@ -55,7 +55,7 @@ public class DrawInDefinition : PooledObject
     public void AnimateLines()
     {
         //Dotted line offset
-        for (int i = 1; i < lineRenderers.Length; i++)
+        for (int i = 0; i < lineRenderers.Length; i++)
         {
             var currentOffset = lineRenderers[i].material.GetTextureOffset("_MainTex").x;
 

@@ -429,7 +429,7 @@ public class DrawingManager : MonoBehaviour
             line.Finish(true);
             Time.timeScale = 1;
             LineInstances.Add(line);
-            line.UpdateDecals(newVerticies);
+            line.UpdateDecals(interpolatedHintVerts, true);
         }));      
     }
     
@@ -585,7 +585,7 @@ public class DrawingManager : MonoBehaviour
                 }
                 else
                 {
-                    initialVerts.Add(pos - line.transform.position);
+                    initialVerts.Add(pos);
                     pos = initialVerts.Average();
 
                     for (i = 0; i < line.lineRenderers.Length; i++)

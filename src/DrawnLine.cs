@@ -83,9 +83,9 @@ public class DrawnLine : PooledObject
 
         if(decalPrefab && decalInsts == null)
         {
-            // One slot per decalInterval vertices, e.g. 512 / 16 = 32 slots; UpdateDecals indexes
-            // this by i * decalInterval.
-            decalInsts      = new LineDecal[MaxVerts / decalInterval];
+            // One slot per decalInterval vertices, rounded up, e.g. 512 / 16 = 32 slots and 52 for
+            // an interval of 10; UpdateDecals indexes this by i * decalInterval.
+            decalInsts      = new LineDecal[(MaxVerts + decalInterval - 1) / decalInterval];
         }
 
         LeadUsed            = 0;
@@ -204,9 +204,8 @@ public class DrawnLine : PooledObject
 
             // Clamped to Count - 2 so the index + 1 lookup stays in range at the far end.
             int pingPongDecalVertIdx                    = Mathf.Min((int)(pingPongDecalPos / 0.05f), verts.Count - 2);
-            // The remainder is in world units, not 0..1, so it is used directly as the lerp
-            // fraction only because segments are 0.05 long.
-            float pingPongDecalLerpT                    = pingPongDecalPos % 0.05f;
+            // The remainder within the 0.05 long segment, as a 0..1 lerp fraction.
+            float pingPongDecalLerpT                    = pingPongDecalPos % 0.05f / 0.05f;
 
             pingPongDecalInst.transform.position        = (transform.rotation * Vector3.Lerp(verts[pingPongDecalVertIdx], verts[pingPongDecalVertIdx+1], pingPongDecalLerpT).SetZ(-1.0f)) + transform.position;
             pingPongDecalInst.transform.rotation        = Quaternion.identity;
@@ -228,7 +227,7 @@ public class DrawnLine : PooledObject
         gameObject.layer 	= LayerMask.NameToLayer("Drawing");
 
         // Must run before the mass scale and the divide below, since it resets the centre sum and
-        // count and adds to the mass.
+        // count and sets the mass.
         CalculatesPrevCenterOfMassAndMass(_verts);
 
         //render
@@ -363,13 +362,18 @@ public class DrawnLine : PooledObject
         for(int i = 0; i < count; i++)
         {
             float theta = 0;
-            // The last vertex has no following point, so theta stays zero and the offsets use an
-            // unrotated axis with swapped sides.
+            // The last vertex has no following point, so it takes the angle of the segment before
+            // it, measured forwards, which turns it half a turn; its sides are swapped to match.
             if(i < count - 1)
             {
                 theta		= Mathf.Atan2(_verts[i].y - _verts[i + 1].y, _verts[i].x - _verts[i + 1].x);
                 theta		+= Mathf.PI / 2;
             } 
+            else if(i > 0)
+            {
+                theta		= Mathf.Atan2(_verts[i].y - _verts[i - 1].y, _verts[i].x - _verts[i - 1].x);
+                theta		+= Mathf.PI / 2;
+            }
 
             float cos		= Mathf.Cos(theta);
             float sin		= Mathf.Sin(theta);
@@ -430,7 +434,14 @@ public class DrawnLine : PooledObject
                 tris[i * 6 + 5]	= (colliderVerts.Length - 3 - i); // d
             }
 
-            var mesh 	= new Mesh();
+            // One mesh per line, refilled on each call; Clear first so the new vertices never
+            // fall short of the old triangles.
+            if(!particleMesh)
+            {
+                particleMesh = new Mesh();
+            }
+            var mesh 	= particleMesh;
+            mesh.Clear();
             var verts   = new Vector3[colliderVerts.Length - 1];
             for (int i = 0; i < verts.Length; i++)
             {
@@ -495,7 +506,7 @@ public class DrawnLine : PooledObject
 
         if(DrawingManager.Inst.dynamicMass && _verts.Count > 2)
         {
-            rigidbody.mass += _verts.Count - 1;
+            rigidbody.mass = _verts.Count - 1;
         }
     }
 
@@ -644,6 +655,7 @@ public class DrawnLine : PooledObject
     private LineEffect startDecalInst;
     private LineEffect endDecalInst;
     private LineDecal[] decalInsts;
+    private Mesh particleMesh;
 
     LineEffect      pingPongDecalInst;
     float           pingPongDecalPos;

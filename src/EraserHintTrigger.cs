@@ -33,8 +33,9 @@ public class EraserHintTrigger : ResettableObject
     {
         if(Game.Inst.ShouldShowHint && collision.tag == "Player")
         {
-            // The hint shows after the delay; the collider stays enabled until then, so repeated
-            // entries can queue more than one delayed hint.
+            // The hint shows after the delay; the collider is switched off at once, so repeated
+            // entries cannot queue more than one delayed hint.
+            collider.enabled    = false;
             StartCoroutine(EdUtils.Delay(delay,
             delegate
             {

@@ -28,8 +28,9 @@ public class HintTrigger : ResettableObject
 	{
 		if (Game.Inst.ShouldShowHint && collision.tag == "Player")
 		{
-			// Each entry before the collider is disabled starts another delayed prompt, advancing
-			// the hint index again.
+			// The collider is disabled at once, so a second entry before the delay ends cannot
+			// start another delayed prompt and advance the hint index again.
+			collider.enabled = false;
 			StartCoroutine(EdUtils.Delay(delay, () =>
 			{
 				if (hintPrompt)

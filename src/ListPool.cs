@@ -19,7 +19,7 @@ public class ListPool<T>
 	{
 		get
 		{
-			if(index >= pool.Count)
+			while(index >= pool.Count)
 			{
 				pool.Add(new List<T>(elementSize));
 			}

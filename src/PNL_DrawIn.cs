@@ -149,6 +149,8 @@ public class PNL_DrawIn : MonoBehaviour
     }
 
     skipStars = false;
+    // A new round owes no coins; Restart and Next top up what the last one owed before this.
+    targetCoins = 0;
     // Cleared a frame later so the tap that started this level cannot also begin drawing or count
     // as a skip on the same frame.
     StartCoroutine(EdUtils.NextFrame(() => finished = false));
@@ -422,10 +424,13 @@ public class PNL_DrawIn : MonoBehaviour
       CoinFlyout(coins / flyouts);
       if (!skipStars) yield return new WaitForSeconds(flyoutInterval);
     }
-    if (!skipStars) yield return new WaitForSeconds(flyoutFlyDuration);
+    // Waited even when skipping, so coins sent out before the skip land before the top-up.
+    yield return new WaitForSeconds(flyoutFlyDuration);
     // In case total isn't same due to rounding, set resulting total coins count (also because origin coins count might've changed along the way through Level Shop coins usage)
     if (targetCoins > Game.TotalCoins)
       Game.TotalCoins = targetCoins;
+    // Paid in full, so a later restart or next level tops up nothing.
+    targetCoins = 0;
   }
 
   public void CoinFlyout(int value)

@@ -202,14 +202,16 @@ public class PNL_HUD : MonoBehaviour
     {
         leadSlider.value = _leadPct;
         var starsAwarded = Game.Inst.CurrentLevelSegment.CurrentStarsAwarded;
-        // Markers only switch off, one per star lost. A jump from 3 straight to 1 would leave the
-        // 3-star marker on, because only case 1 runs.
+        // Markers only switch off, one per star lost; a jump from 3 straight to 1 switches off
+        // both.
         if (starsAwarded != prevStars)
         {
             switch (starsAwarded)
             {
                 case 1:
                     starMarkerAnim2.Play("Off");
+                    if (prevStars == 3)
+                        starMarkerAnim3.Play("Off");
                     break;
                 case 2:
                     starMarkerAnim3.Play("Off");

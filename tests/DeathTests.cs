@@ -98,6 +98,8 @@ public class DeathTests : GameTest
         Assert.All(points, p => Assert.Equal(-2.4f, p.y, 3));
         Assert.Equal(-4f, points[0].x, 3);
         Assert.Equal(4f, points.Last().x, 3);
+        Assert.Equal((points.Length + 9) / 10, line.GetComponentsInChildren<LineDecal>().Length);
+        Assert.All(line.GetComponentsInChildren<LineEffect>(), d => Assert.Equal(-2.4f, d.transform.position.y, 3));
         Assert.Equal(Game.Inst.CurrentLevelSegment.hintLength, Game.LeadUsed, 2);
         Assert.True(Game.LevelStarted);
         Assert.False(Game.Paused);
@@ -130,6 +132,24 @@ public class DeathTests : GameTest
 
         PNL_HUD.Inst.BtnSetLocked(false);
         Assert.False(DrawingManager.Inst.Erasing);
+    }
+
+    [Fact]
+    public void WithDynamicMassALineWeighsItsSegmentsOnceAfterAnErase()
+    {
+        Launch();
+        DrawingManager.Inst.dynamicMass = true;
+        DrawingManager.Inst.massScale = 2;
+        PNL_MainMenu.Inst.BtnTapToPlay();
+        Wait(3);
+        Draw(-4, 1.6f, 0, 1.6f);
+
+        PNL_HUD.Inst.BtnSetErasing();
+        Draw(-2, 2.5f, -2, 0.5f);
+
+        var lines = DrawingManager.Inst.LineInstances;
+        Assert.Equal(2, lines.Count);
+        Assert.All(lines, l => Assert.Equal((l.lineRenderers[0].positionCount - 1) * 2f, l.rigidbody.mass, 3));
     }
 
     [Fact]

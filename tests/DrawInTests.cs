@@ -53,6 +53,18 @@ public class DrawInTests : GameTest
     }
 
     [Fact]
+    public void EveryGuideLineScrollsWhileWaiting()
+    {
+        LaunchChooser();
+        Play(0);
+        // At dottedLineSpeed 1, half a second moves each texture half a unit.
+        Wait(0.5f);
+
+        var lines = PNL_DrawIn.Inst.objectHolder.GetComponentInChildren<DrawInDefinition>().lineRenderers;
+        Assert.All(lines, l => Assert.True(l.material.GetTextureOffset("_MainTex").x < -0.4f));
+    }
+
+    [Fact]
     public void CoinsArePaidOnlyForAnImprovement()
     {
         LaunchChooser();
@@ -76,6 +88,43 @@ public class DrawInTests : GameTest
         Wait(5);
         Assert.Equal(50, Game.TotalCoins);
         Assert.Equal(4, DrawIn.Inst.GetStarRating(0));
+    }
+
+    [Fact]
+    public void ATapWhileCoinsFlyPaysThemOnce()
+    {
+        LaunchChooser();
+        Play(0);
+
+        Hold(120);
+        var flyouts = PNL_Currency.Inst.flyoutContainer;
+        for (int i = 0; i < 600 && flyouts.GetComponentsInChildren<PooledObject>().Length == 0; i++)
+            Engine.Step(Frame);
+        Assert.NotEmpty(flyouts.GetComponentsInChildren<PooledObject>());
+        Hold(0);
+        Wait(3);
+
+        Assert.Equal(50, Game.TotalCoins);
+    }
+
+    [Fact]
+    public void CoinsSpentAfterAWinStaySpentWhenALaterTryFails()
+    {
+        LaunchChooser();
+        Play(0);
+        Hold(100);
+        Wait(5);
+        Assert.Equal(20, Game.TotalCoins);
+
+        // Spent in the shop.
+        Game.TotalCoins -= 20;
+        PNL_DrawIn.Inst.BtnRestart();
+        Engine.Step(Frame);
+        Hold(60);
+        Wait(1 + PNL_DrawIn.Inst.failRestartDelay);
+
+        Assert.True(PNL_DrawIn.Inst.playerLine.enabled);
+        Assert.Equal(0, Game.TotalCoins);
     }
 
     [Fact]

@@ -40,6 +40,31 @@ public class PlayTests : GameTest
     }
 
     [Fact]
+    public void ALineOfTheMostVerticesFinishesWithItsDecals()
+    {
+        Launch();
+        PNL_MainMenu.Inst.BtnTapToPlay();
+        Wait(3);
+        Game.Inst.StartQuickPlay(0, 1, 3);
+        Wait(3);
+
+        Engine.SetMouse(100, 950, true);
+        Wait(0.1f);
+        foreach (var (x, y) in new[] { (1800, 950), (1800, 750), (100, 750) })
+        {
+            Engine.SetMouse(x, y);
+            Wait(0.1f);
+        }
+        Engine.SetMouseButton(false);
+        Wait(0.1f);
+
+        var line = Assert.Single(DrawingManager.Inst.LineInstances);
+        Assert.Equal(DrawnLine.MaxVerts, line.lineRenderers[0].positionCount);
+        Assert.Equal(52, line.GetComponentsInChildren<LineDecal>().Length);
+        Assert.False(DrawingManager.Drawing);
+    }
+
+    [Fact]
     public void DrawingOverLevelSelectStartsNoStroke()
     {
         Launch();

@@ -7,6 +7,13 @@ namespace UnityEngine
         public int[] triangles { get; set; } = new int[0];
         public Bounds bounds { get; private set; }
 
+        public void Clear()
+        {
+            vertices = new Vector3[0];
+            triangles = new int[0];
+            bounds = new Bounds();
+        }
+
         public void RecalculateBounds()
         {
             if (vertices.Length == 0)
