@@ -24,7 +24,10 @@ public class Rasteriser
 
     public void SetPixel(int x, int y, Color color)
     {
-        Pixels[Mathf.Clamp(Mathf.Clamp(x, 0, texture.width) + Mathf.Clamp(y, 0, texture.height) * texture.width, 0, Pixels.Length - 1)] = color;
+        if (x >= 0 && y >= 0 && x < texture.width && y < texture.height)
+        {
+            Pixels[x + y * texture.width] = color;
+        }
         PixelPainted?.Invoke(x, y);
     }
 

@@ -109,6 +109,19 @@ public class ScratchieTests : GameTest
         Assert.Equal("2/4", PNL_Scratchie.Inst.rewardsFoundText.text);
     }
 
+    [Fact]
+    public void AStrokePastTheCardsRightEdgeLeavesItsLeftEdgeCovered()
+    {
+        OpenCard(1);
+        var mask = PNL_Scratchie.Inst.mask.scratchMask.sprite.texture;
+
+        Stroke(new Vector2(1300, 540), new Vector2(1700, 560));
+
+        Assert.Equal(Color.clear, mask.GetPixel(mask.width - 1, 155));
+        for (int y = 0; y < mask.height; y++)
+            Assert.Equal(Color.white, mask.GetPixel(0, y));
+    }
+
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
