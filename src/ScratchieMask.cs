@@ -111,8 +111,8 @@ public class ScratchieMask : MonoBehaviour
 
             float delta = (mousePos - lastScratchPos).magnitude;
             // Moves shorter than minVertDistance are ignored, so each segment is long enough to
-            // give a stable direction.
-            if (delta >= PNL_Scratchie.Inst.minVertDistance)
+            // give a stable direction; a press always starts a new stroke.
+            if (delta >= PNL_Scratchie.Inst.minVertDistance || Input.GetMouseButtonDown(0))
             {
                 // The press frame only sets the start point. Drawing begins with the next move.
                 if (!Input.GetMouseButtonDown(0))
