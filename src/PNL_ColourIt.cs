@@ -130,6 +130,8 @@ public class PNL_ColourIt : MonoBehaviour
             Destroy(drawTexture);
         }
 
+        // Fills and undos still running on the previous drawing stop here, before its pixels go.
+        StopAllCoroutines();
         undoStack.Clear();
         // Cleared so nothing reads stale pixels from the previous drawing before PrepareTextures
         // refills it.
@@ -419,7 +421,7 @@ public class PNL_ColourIt : MonoBehaviour
                     Color col = texturePixels[adjacentIndex];
                     // A normal fill spreads into transparent pixels; an undo spreads only through
                     // pixels equal to the colour it read at the tap point.
-                    if ((fromUndo && col == currentPixelColour) || (!fromUndo && col.a == 0) || (col.r > 0 && col.g > 0 && col.g > 0))
+                    if ((fromUndo && col == currentPixelColour) || (!fromUndo && col.a == 0) || (col.r > 0 && col.g > 0 && col.b > 0))
                     {
                         if (!allSearched.ContainsKey(adjacentIndex))
                         {
@@ -444,7 +446,7 @@ public class PNL_ColourIt : MonoBehaviour
                 if (adjacentIndex >= 0 && adjacentIndex < count)
                 {
                     Color col = texturePixels[adjacentIndex];
-                    if ((fromUndo && col == currentPixelColour) || (!fromUndo && col.a == 0) || (col.r > 0 && col.g > 0 && col.g > 0))
+                    if ((fromUndo && col == currentPixelColour) || (!fromUndo && col.a == 0) || (col.r > 0 && col.g > 0 && col.b > 0))
                     {
                         if (!allSearched.ContainsKey(adjacentIndex))
                         {
@@ -467,7 +469,7 @@ public class PNL_ColourIt : MonoBehaviour
                 if (adjacentIndex >= 0 && adjacentIndex < count)
                 {
                     Color col = texturePixels[adjacentIndex];
-                    if ((fromUndo && col == currentPixelColour) || (!fromUndo && col.a == 0) || (col.r > 0 && col.g > 0 && col.g > 0))
+                    if ((fromUndo && col == currentPixelColour) || (!fromUndo && col.a == 0) || (col.r > 0 && col.g > 0 && col.b > 0))
                     {
                         if (!allSearched.ContainsKey(adjacentIndex))
                         {
@@ -490,7 +492,7 @@ public class PNL_ColourIt : MonoBehaviour
                 if (adjacentIndex >= 0 && adjacentIndex < count)
                 {
                     Color col = texturePixels[adjacentIndex];
-                    if ((fromUndo && col == currentPixelColour) || (!fromUndo && col.a == 0) || (col.r > 0 && col.g > 0 && col.g > 0))
+                    if ((fromUndo && col == currentPixelColour) || (!fromUndo && col.a == 0) || (col.r > 0 && col.g > 0 && col.b > 0))
                     {
                         if (!allSearched.ContainsKey(adjacentIndex))
                         {
@@ -509,10 +511,11 @@ public class PNL_ColourIt : MonoBehaviour
                 }
             }
 
-            // Yields about every 0.05 s of game time so that large regions do not stall a frame.
-            if (Time.time > nextYieldTime)
+            // Yields about every 0.05 s of real time so that large regions do not stall a frame;
+            // game time stands still within a frame.
+            if (Time.realtimeSinceStartup > nextYieldTime)
             {
-                nextYieldTime = Time.time + 0.05f;
+                nextYieldTime = Time.realtimeSinceStartup + 0.05f;
                 yield return null;
             }
         }

@@ -12,6 +12,7 @@ namespace UnityEngine
         public static float deltaTime => inFixedStep ? fixedDeltaTime : delta;
         public static float unscaledTime => (float)unscaledNow;
         public static float unscaledDeltaTime => unscaledDelta;
+        public static float realtimeSinceStartup => (float)unscaledNow;
         public static float timeSinceLevelLoad => (float)now;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
