@@ -78,6 +78,7 @@ public class ColouringInDefinition : MonoBehaviour
         newTex.Apply();
 
         var bytes = newTex.EncodeToPNG();
+        Destroy(newTex);
 
         return bytes;
     }

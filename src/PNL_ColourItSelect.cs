@@ -78,15 +78,18 @@ public class PNL_ColourItSelect : MonoBehaviour
 
     public void UpdateLevels() 
     {
+        // The page size can grow with the aspect, so the page is kept within the last one.
+        currentPage = Mathf.Min(currentPage, (ColourIt.Inst.colouringPaths.Count - 1) / NumButtons);
         int startPage = currentPage * NumButtons;
         int numPages = ColourIt.Inst.colouringPaths.Count;
 
         // The label shows a 1-based range clamped to the last picture, for example "21-25".
         levelText.SetSubstituteStrings(new string[] {string.Format("{0}-{1}", startPage+1, Mathf.Min(startPage + NumButtons, numPages))}, true);
         
-        for (int i = startPage; i < startPage + NumButtons; i++)
+        // Runs over every button made, so those past a page that shrank are hidden too.
+        for (int i = startPage; i < startPage + Mathf.Max(NumButtons, LevelButtonInstances.Count); i++)
         {
-            if (i < numPages)
+            if (i < numPages && i < startPage + NumButtons)
             {
                 // A new button is only created when the list is exactly one short, which holds
                 // because slots are filled in order from 0.

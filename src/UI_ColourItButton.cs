@@ -25,7 +25,9 @@ public class UI_ColourItButton : MonoBehaviour
 
         if (clearingResources == null)
         {
-            clearingResources = StartCoroutine(ClearResources());
+            // Runs on ColourIt, which outlives the buttons, so the flag is reset even when this
+            // button goes before the next frame.
+            clearingResources = ColourIt.Inst.StartCoroutine(ClearResources());
         }
     }
 
