@@ -9,6 +9,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class AdManager : MonoBehaviour
@@ -50,9 +51,9 @@ public class AdManager : MonoBehaviour
                 return now;
             }
 
-            return DateTime.Parse(val);
+            return DateTime.Parse(val, CultureInfo.InvariantCulture);
         }
-        set => PlayerPrefs.SetString("LastInterstitital", value.ToString());
+        set => PlayerPrefs.SetString("LastInterstitital", value.ToString(CultureInfo.InvariantCulture));
     }
 
     void Awake()
@@ -150,25 +151,18 @@ public class AdManager : MonoBehaviour
 
     public static void SetBannerShown(bool shown)
     {
-        // Example: shown true, BannerEnabled false, debugForceBannerOn true, bannerShowing false
-        // gives (true && false) || true, which is true. The inner check is then false || true,
-        // which is true, so in the editor the placeholder is activated. Whatever the branch,
-        // bannerShowing ends up equal to shown.
-        bool needsUiUpdate = shown && (RemoteSync.BannerEnabled || !Inst.debugForceBannerOn) || !bannerShowing;
+        // Once a banner has been asked for, each call shows it while banners are enabled (or forced
+        // on) and hides it otherwise; the editor shows the placeholder. bannerShowing keeps the
+        // request, so UpdateBanner applies it again.
+        bool needsUiUpdate = shown || bannerShowing;
 
         if (needsUiUpdate)
         {
-            if (shown)
-            {
-                needsUiUpdate = RemoteSync.BannerEnabled || Inst.debugForceBannerOn;
+            needsUiUpdate = shown && (RemoteSync.BannerEnabled || Inst.debugForceBannerOn);
 
-                if (needsUiUpdate && !bannerShowing)
-                {
-                    if (Application.isEditor)
-                    {
-                        BannerPlaceholder.Inst.gameObject.SetActive(true);
-                    }
-                }
+            if (Application.isEditor)
+            {
+                BannerPlaceholder.Inst.gameObject.SetActive(needsUiUpdate);
             }
         }
 

@@ -17,6 +17,7 @@ public class ColourField : UiHookup<ColourField.DataField, Graphic, Color?>
     public Outline         fieldOutline;
     public Shadow          fieldShadow;
     public ParticleSystem  fieldPfx;
+    private bool registered;
 
     private void OnEnable()
     {
@@ -24,35 +25,37 @@ public class ColourField : UiHookup<ColourField.DataField, Graphic, Color?>
         {
             case FieldType.Image:
             case FieldType.Text:
-                // A manually assigned component is kept, and this block, registration included,
-                // runs only when the slot for fieldType is empty.
+                // A manually assigned component is kept; the slot for fieldType is filled only when
+                // empty.
                 if (!fieldGraphic)
                 {
                     fieldGraphic = GetComponent<Graphic>();
-                    RegisterDisplayField(this, null, type);
                 }
                 break;
             case FieldType.TextOutline:
                 if (!fieldOutline)
                 {
                     fieldOutline = GetComponent<Outline>();
-                    RegisterDisplayField(this, null, type);
                 }
                 break;
             case FieldType.TextShadow:
                 if (!fieldShadow)
                 {
                     fieldShadow = GetComponent<Shadow>();
-                    RegisterDisplayField(this, null, type);
                 }
                 break;
             case FieldType.Pfx:
                 if (!fieldPfx)
                 {
                     fieldPfx = GetComponent<ParticleSystem>();
-                    RegisterDisplayField(this, null, type);
                 }
                 break;
+        }
+        // registered stays true for the life of the component, so listeners are added only once.
+        if (!registered)
+        {
+            RegisterDisplayField(this, null, type);
+            registered = true;
         }
     }
 

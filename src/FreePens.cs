@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -33,21 +34,21 @@ public class FreePens : MonoBehaviour
 	public DateTime LastPenRefresh
 	{
 		// Throws if the key was never written, so read only after Start or behind a HasKey check.
-		get => DateTime.Parse(PlayerPrefs.GetString("LastPenRefresh"));
+		get => DateTime.Parse(PlayerPrefs.GetString("LastPenRefresh"), CultureInfo.InvariantCulture);
 		set
 		{
 			cachedLastPenRefresh = value;
-			// Stored as local-time text; the same culture must parse it back.
-			PlayerPrefs.SetString("LastPenRefresh", value.ToString());
+			// Stored as local-time text in the invariant culture, so any device language reads it.
+			PlayerPrefs.SetString("LastPenRefresh", value.ToString(CultureInfo.InvariantCulture));
 		}
 	}
 	public DateTime NextPenRefresh
 	{
-		get => DateTime.Parse(PlayerPrefs.GetString("NextPenRefresh"));
+		get => DateTime.Parse(PlayerPrefs.GetString("NextPenRefresh"), CultureInfo.InvariantCulture);
 		set
 		{
 			cachedNextPenRefresh = value;
-			PlayerPrefs.SetString("NextPenRefresh", value.ToString());
+			PlayerPrefs.SetString("NextPenRefresh", value.ToString(CultureInfo.InvariantCulture));
 		}
 	}
 	public static Pencil CurrentFreePen

@@ -12,7 +12,8 @@ public class PNL_DailyChallenges : MonoBehaviour
 {
     public static PNL_DailyChallenges Inst { get; private set; }
     /// <summary>
-    /// The list is static, so buttons survive a rebuild of this panel and are reused by index.
+    /// The list is static so the game can read it; a new panel empties it in Awake, since the old
+    /// panel's buttons went with it.
     /// </summary>
     public static List<UI_LevelButton> CurrentButtons { get; private set; } = new List<UI_LevelButton>();
     public static int CurrentMaxLevelIndex => DailyChallenges.Inst.GetOverallLevelIndex(DailyChallenges.Inst.daysToShow - 1);
@@ -28,6 +29,7 @@ public class PNL_DailyChallenges : MonoBehaviour
     private void Awake()
     {
         Inst = this;
+        CurrentButtons.Clear();
     }
 
     private void OnEnable()

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 public class PlayTimeTracker : MonoBehaviour 
@@ -12,8 +13,8 @@ public class PlayTimeTracker : MonoBehaviour
 
 	static TimeSpan StoredGlobalPlayTime
 	{
-		get { return TimeSpan.FromSeconds(double.Parse(PlayerPrefs.GetString("StoredGlobalPlayTime", "0"))); }
-		set { PlayerPrefs.SetString("StoredGlobalPlayTime", value.TotalSeconds.ToString()); }
+		get { return TimeSpan.FromSeconds(double.Parse(PlayerPrefs.GetString("StoredGlobalPlayTime", "0"), CultureInfo.InvariantCulture)); }
+		set { PlayerPrefs.SetString("StoredGlobalPlayTime", value.TotalSeconds.ToString(CultureInfo.InvariantCulture)); }
 	}
 
 	void OnApplicationFocus(bool focus)
@@ -25,6 +26,8 @@ public class PlayTimeTracker : MonoBehaviour
 		else
 		{
 			StoredGlobalPlayTime = GlobalPlayTime;
+			// The stored total now holds this session, so reads until focus returns count it once.
+			sessionStart = DateTime.Now;
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 
 public class ShareScreenButton : MonoBehaviour
@@ -27,13 +28,13 @@ public class ShareScreenButton : MonoBehaviour
         get
         {
             // With no saved value, DateTime's minimum is used, so the first share is always
-            // rewarded. The text is written and read with the current culture, so a change of
-            // culture between runs can make Parse throw.
-            return System.DateTime.Parse(PlayerPrefs.GetString("LastShare", new System.DateTime().ToString()));
+            // rewarded. The text is written and read in the invariant culture, so it reads back
+            // whatever the device's language.
+            return System.DateTime.Parse(PlayerPrefs.GetString("LastShare", new System.DateTime().ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
         }
         set
         {
-            PlayerPrefs.SetString("LastShare", value.ToString());
+            PlayerPrefs.SetString("LastShare", value.ToString(CultureInfo.InvariantCulture));
         }
     }
     public float shareHourInterval = 2;

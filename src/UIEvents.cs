@@ -82,9 +82,7 @@ public abstract class UiHookup<DataField, FieldType, DataType> : MonoBehaviour w
 
     public static HashSet<FieldType> GetUiElement(DataField type)
     {
-        if(registeredFields == null) { return new HashSet<FieldType>(); }
-        // This throws KeyNotFoundException when the dictionaries exist but nothing has registered
-        // under this key.
+        if(registeredFields == null || !registeredFields.ContainsKey(type)) { return new HashSet<FieldType>(); }
         return registeredFields[type];
     }
 

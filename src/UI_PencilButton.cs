@@ -28,9 +28,7 @@ public class UI_PencilButton : MonoBehaviour
 
         if(pencil.menuSprite)
         {
-            // Only checks that menuSprite exists; the shown image comes from the pencil's sprite
-            // renderer.
-            buttonImage.sprite = pencil.spriteRenderer.sprite;
+            buttonImage.sprite = pencil.menuSprite;
         }
 
         equippedIcon.SetActive(Game.Inst.CurrentPencilIndex == pencilIndex);

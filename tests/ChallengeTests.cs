@@ -48,6 +48,27 @@ public class ChallengeTests : GameTest
     }
 
     [Fact]
+    public void APanelBuiltAgainMakesItsOwnButtons()
+    {
+        OpenChallenges(TimeSpan.FromDays(4.5));
+        PanelManager.Instance.SwitchToScreen(PanelID.DailyChallenges, PanelID.GameSelect);
+        Wait(1);
+        // The panel as a scene load brings it again: without the buttons made at run time.
+        var old = PNL_DailyChallenges.Inst.gameObject;
+        var rebuilt = UnityEngine.Object.Instantiate(old, old.transform.parent);
+        foreach (var button in rebuilt.GetComponentsInChildren<UI_LevelButton_Challenge>(true))
+            UnityEngine.Object.DestroyImmediate(button.gameObject);
+        UnityEngine.Object.Destroy(old);
+        Wait(0.1f);
+
+        rebuilt.SetActive(true);
+        Wait(1);
+
+        Assert.Equal(new[] { 5, 6, 7 }, Buttons.Select(b => b.OverallLevelIndex));
+        Assert.All(Buttons, b => Assert.Same(PNL_DailyChallenges.Inst.buttonHolder, b.transform.parent));
+    }
+
+    [Fact]
     public void AChallengeWinSavesTheChallengeRatingOnlyAndLeavingRestoresTheCampaignLevel()
     {
         OpenChallenges(TimeSpan.FromDays(4.5));

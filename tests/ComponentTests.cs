@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -88,6 +89,63 @@ public class ComponentTests : GameTest
 
         Assert.InRange(StoredPlayTime, 600.3, 602);
         Assert.InRange(PlayTimeTracker.GlobalPlayTime.TotalSeconds, 600.3, 602);
+    }
+
+    [Fact]
+    public void AColourFieldWithItsGraphicSetByHandTakesTheColour()
+    {
+        Launch();
+        var go = new GameObject("Field");
+        go.SetActive(false);
+        var image = go.AddComponent<Image>();
+        go.AddComponent<ColourField>().fieldGraphic = image;
+        go.SetActive(true);
+
+        UiHookup<ColourField.DataField, Graphic, Color?>.UpdateUiElement(ColourField.DataField.Popup, Color.red);
+
+        Assert.Equal(Color.red, image.color);
+    }
+
+    [Fact]
+    public void AnActionReachesTheFieldsOfItsKeyOnly()
+    {
+        Launch();
+        var text = new GameObject("Multiplier").AddComponent<Text>();
+        text.gameObject.AddComponent<FloatField>().type = FloatField.DataField.SelectedCharMulti;
+        var reached = new System.Collections.Generic.List<Text>();
+
+        UiHookup<FloatField.DataField, Text, float>.SendAction(FloatField.DataField.SelectedBoatMulti, reached.Add);
+        UiHookup<FloatField.DataField, Text, float>.SendAction(FloatField.DataField.SelectedCharMulti, reached.Add);
+
+        Assert.Equal(new[] { text }, reached);
+    }
+
+    [Fact]
+    public void TheShareRewardTimeReadsBackAfterTheLanguageChanges()
+    {
+        Launch();
+        PanelManager.Instance.SwitchToScreen(PanelID.MainMenu, PanelID.ColourItSelect);
+        Wait(0.5f);
+        PNL_ColourItSelect.Inst.LevelButtonInstances[0].BtnPlayLevel();
+        Wait(0.5f);
+        var share = UnityEngine.Object.FindObjectOfType<ShareScreenButton>();
+        var culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            share.ShareScreenshot();
+            Wait(0.5f);
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            share.ShareScreenshot();
+            Wait(0.5f);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+
+        Assert.Equal(250, DWTD4.Game.TotalCoins);
+        Assert.Equal(2, NativeShare.Shared.Count);
     }
 
     static PinchZoom MakePinchZoom(out Camera cam)

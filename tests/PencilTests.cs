@@ -47,6 +47,17 @@ public class PencilTests : GameTest
     }
 
     [Fact]
+    public void AButtonShowsItsPencilsMenuSprite()
+    {
+        Launch();
+        var menuSprite = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f), 4);
+        Game.Inst.Pencils[2].menuSprite = menuSprite;
+        OpenPencils();
+
+        Assert.Same(menuSprite, Screen.buttonHolder.GetChild(2).GetComponent<UI_PencilButton>().buttonImage.sprite);
+    }
+
+    [Fact]
     public void CoinsBuyAPencilOnlyWhenThereAreEnough()
     {
         Launch();

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using AppicPlay;
 using DWTD4;
@@ -196,5 +197,27 @@ public class StoreTests : GameTest
         Game.Inst.CurrentLevelSegment.HintUsed = false;
         Purchaser.Inst.ProcessPurchase(new PurchaseEventArgs(new Product(Store.NoAdsCode)));
         Check(false);
+    }
+
+    [Fact]
+    public void TheLastInterstitialTimeReadsBackAfterTheLanguageChanges()
+    {
+        Launch();
+        PNL_Popups.RateMeShown = true;
+        var culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            AdManager.CheckForInterstitial();
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            AdManager.CheckForInterstitial();
+            Wait(1);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+
+        Assert.DoesNotContain(APSDKHost.Calls, c => c.StartsWith("showInterstitial"));
     }
 }
