@@ -507,6 +507,7 @@ public class AppicHub : MonoBehaviour
     {
 		if (_instance)
         {
+            Destroy(gameObject);
             return;
         }
         _instance = this;

@@ -118,9 +118,10 @@ public class PNL_DrawInSelect : MonoBehaviour
         // The upper bound is clamped so a partial last page shows e.g. 21-25.
         levelText.SetSubstituteStrings(new[] { string.Format("{0}-{1}", prizeFrom + 1, Mathf.Min(prizeFrom + NumButtons, prizes)) });
 
-        for (int i = prizeFrom; i < prizeFrom + NumButtons; i++)
+        // Runs over every button ever made, so those past a smaller page size are hidden too.
+        for (int i = prizeFrom; i < prizeFrom + Mathf.Max(NumButtons, LevelButtonInstances.Count); i++)
         {
-            if (i < prizes)
+            if (i < prizes && i < prizeFrom + NumButtons)
             {
                 // Buttons are created lazily as pages need more, and reused afterwards; extra
                 // buttons on a short page are hidden rather than destroyed.

@@ -31,6 +31,8 @@ public class PNL_SeasonSelect : MonoBehaviour
 
     void OnEnable()
     {
+        // A next-season delay cut short by disabling the panel would leave scrolling locked.
+        scroll.buttonScroll.enabled = true;
         StartCoroutine(EdUtils.WaitForCondition(() => Game.Inst, UpdateSeasons));
         StartCoroutine(EdUtils.WaitForCondition(() => PNL_Currency.Inst, () => PNL_Currency.Inst.starDisplay.SetActive(false)));
 

@@ -69,7 +69,8 @@ public class PNL_SketchbookSelect : MonoBehaviour
     {
         Game.Inst.UpdateStarSystem();
 
-        int buttonsToShow = Game.Inst.CurrentSketchbookDefinitions.Count + 1;
+        // The trailing "coming soon" slot counts only in the last season, where it shows.
+        int buttonsToShow = Game.Inst.CurrentSketchbookDefinitions.Count + (Game.CurrentSeasonIndex == Game.Inst.seasonDefinitions.Length - 1 ? 1 : 0);
         // Runs over every button ever made so extras from a season with more books get hidden.
         for (int i = 0; i < buttonsToShow || i < currentButtons.Count; i++)
         {
@@ -94,7 +95,6 @@ public class PNL_SketchbookSelect : MonoBehaviour
             currentButtons[i].comingSoonState.SetActive(i == Game.Inst.CurrentSketchbookDefinitions.Count);
         }
 
-        // Width uses buttonsToShow, which counts the trailing slot even where it is hidden.
         float wide = sketchbookButtonPrefab.GetComponent<RectTransform>().rect.width * buttonsToShow +
                      gridLayout.spacing.x * (buttonsToShow - 1) + gridLayout.padding.left + gridLayout.padding.right;
         buttonHolder.sizeDelta = new Vector2(wide, buttonHolder.rect.height);

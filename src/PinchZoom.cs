@@ -401,7 +401,7 @@ public class PinchZoom : MonoBehaviour
 				{
 					return;
 				}
-				Vector2 avgPosition = ((Vector2)oldTouchPositions[0] + (Vector2)oldTouchPositions[1]) * 0.5f;
+				Vector2 avgPosition = (touchPositions[0] + touchPositions[1]) * 0.5f;
 
 				Vector2 deltaTouch = oldTouchMidPos - avgPosition;
 				Pan(deltaTouch);

@@ -99,7 +99,8 @@ public class UI_AdventCalendar : MonoBehaviour
     {
         int currentDay = DateTime.Now.Day;
 
-        scrollSnap.SetTargetItem(currentDay, true);
+        // Cards are zero-based, so day 5 maps to index 4.
+        scrollSnap.SetTargetItem(currentDay - 1, true);
         
         scrollSnap.scrollRect.velocity = Vector2.zero;
     }

@@ -36,6 +36,11 @@ public class UI_StoreButton : MonoBehaviour
         UpdateQty();
     }
 
+    void OnDestroy()
+    {
+        RemoteSettings.Updated -= UpdateQty;
+    }
+
     public void UpdateQty()
     {
         // The remote key is the product id plus "_qty"; defaultQty applies when the key is absent.
