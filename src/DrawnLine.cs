@@ -599,7 +599,7 @@ public class DrawnLine : PooledObject
                                                         polygonCollider.enabled = true;
                                                     }
 
-                                                    Pooling.Recycle(this as PooledObject);
+                                                    Pooling.Recycle(this);
                                                     destroyIe                       = null;
                                                 }));
                 }

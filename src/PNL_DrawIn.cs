@@ -166,7 +166,7 @@ public class PNL_DrawIn : MonoBehaviour
     // below.
     if (PanelManager.Instance.popupController.isActiveAndEnabled)
     {
-      var popupWindowContainers = ((PopupWindowUI)PanelManager.Instance.popupController).popups;
+      var popupWindowContainers = PanelManager.Instance.popupController.popups;
 
       foreach (var u in popupWindowContainers)
       {
