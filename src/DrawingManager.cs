@@ -569,8 +569,8 @@ public class DrawingManager : MonoBehaviour
                     {
                         // Each added vertex costs 0.05 lead, matching VerticesDistance, so lead
                         // spent equals drawn length in world units.
-                        Game.LeadLeft -= 0.05f;
-                        line.LeadUsed += 0.05f;
+                        Game.LeadLeft -= VerticesDistance;
+                        line.LeadUsed += VerticesDistance;
                     }
 
                     posCount++;

@@ -52,7 +52,7 @@ public class DrawnLine : PooledObject
     {
         // Assumes vertices are spaced 0.05 apart, e.g. 21 verts give a length of 1.0; the
         // ping-pong decal indexing relies on the same spacing.
-        get { return (verts.Count - 1) * 0.05f; }
+        get { return (verts.Count - 1) * DrawingManager.VerticesDistance; }
     }
 
     #region Init / Update / Finish
@@ -203,9 +203,9 @@ public class DrawnLine : PooledObject
             }
 
             // Clamped to Count - 2 so the index + 1 lookup stays in range at the far end.
-            int pingPongDecalVertIdx                    = Mathf.Min((int)(pingPongDecalPos / 0.05f), verts.Count - 2);
+            int pingPongDecalVertIdx                    = Mathf.Min((int)(pingPongDecalPos / DrawingManager.VerticesDistance), verts.Count - 2);
             // The remainder within the 0.05 long segment, as a 0..1 lerp fraction.
-            float pingPongDecalLerpT                    = pingPongDecalPos % 0.05f / 0.05f;
+            float pingPongDecalLerpT                    = pingPongDecalPos % DrawingManager.VerticesDistance / DrawingManager.VerticesDistance;
 
             pingPongDecalInst.transform.position        = (transform.rotation * Vector3.Lerp(verts[pingPongDecalVertIdx], verts[pingPongDecalVertIdx+1], pingPongDecalLerpT).SetZ(-1.0f)) + transform.position;
             pingPongDecalInst.transform.rotation        = Quaternion.identity;
