@@ -82,7 +82,7 @@ public class PNL_HUD : MonoBehaviour
             levelText.SetCSVLineNo(191);
         else
         {
-            levelText.SetCSVLineNo(137);
+            levelText.SetCSVLineNo((int)LocIDs.Level_Number);
             levelText.SetSubstituteStrings(new string[] { ( Game.Inst.CurrentSketchbookStartLevel + Game.Inst.CurrentLevelIndex + 1).ToString() }, true);
         }
         starMarkerAnim2.Play("On");
