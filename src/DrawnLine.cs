@@ -469,9 +469,7 @@ public class DrawnLine : PooledObject
                     var prefab_rateOverTime = pencilPrefab.particleSystems[i].emission.rateOverTime.constant;
                     // Emission scales with length: prefab rate per prefab length times this line's
                     // length keeps density constant.
-                    float val 			= prefab_rateOverTime / prefabLen;
-
-                    em.rateOverTime 	= new ParticleSystem.MinMaxCurve(val * len);
+                    em.rateOverTime 	= new ParticleSystem.MinMaxCurve(prefab_rateOverTime / prefabLen * len);
                 }
 
                 var shape				= particleSystems[i].shape;

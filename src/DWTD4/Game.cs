@@ -612,9 +612,7 @@ namespace DWTD4
             // One-based position within the current season, e.g. sketchbook start 20 and level 4
             // give 25.
             int levelInSketchbook = Inst.CurrentSketchbookStartLevel + Inst.CurrentLevelIndex + 1;
-            var evt = "Start_Lv" + (CurrentSeasonIndex + 1) + "_" + levelInSketchbook;
-
-            EventPush.PushEvent(evt);
+            EventPush.PushEvent("Start_Lv" + (CurrentSeasonIndex + 1) + "_" + levelInSketchbook);
             Debug.LogError("开始_Lv" + (CurrentSeasonIndex + 1) + "_" + levelInSketchbook);
         }
 
@@ -797,9 +795,7 @@ namespace DWTD4
                     if (!CurrentLevelSegment) return;
 
                     int levelInSketchbook = Inst.CurrentSketchbookStartLevel + Inst.CurrentLevelIndex + 1;
-                    var evt = "Failure_Lv" + (CurrentSeasonIndex + 1) + "_" + levelInSketchbook;
-
-                    EventPush.PushEvent(evt);
+                    EventPush.PushEvent("Failure_Lv" + (CurrentSeasonIndex + 1) + "_" + levelInSketchbook);
                     Debug.LogError("失败_Lv" + (CurrentSeasonIndex + 1) + "_" + levelInSketchbook);
 
                     CurrentLevelSegment.gameObject.SetActive(true);
