@@ -48,7 +48,7 @@ public class UI_ScratchieObject : PooledObject
 
         // The grid size follows the rect size times textureSizeMultiplier, e.g. a 100x50 rect at
         // 0.5 gives 50x25 cells.
-        checkRes = (((RectTransform)image.rectTransform).rect.size * PNL_Scratchie.Inst.textureSizeMultiplier).ToVec2Int();
+        checkRes = (image.rectTransform.rect.size * PNL_Scratchie.Inst.textureSizeMultiplier).ToVec2Int();
         // The offset turns mask pixel coordinates into local grid coordinates inside CheckPixel.
         checkPos = (GetRelativeAnchoredPosition(level) * PNL_Scratchie.Inst.textureSizeMultiplier).ToVec2Int();
 
