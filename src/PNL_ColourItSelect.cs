@@ -64,9 +64,9 @@ public class PNL_ColourItSelect : MonoBehaviour
 
     public void PageUp() 
     {
-        int numPages = ColourIt.Inst.colouringPaths.Count;
+        int numPictures = ColourIt.Inst.colouringPaths.Count;
         // (count-1)/NumButtons is the last page index; 25 pictures at 10 a page gives page 2.
-        currentPage = Mathf.Min(currentPage + 1, (numPages-1) / NumButtons);
+        currentPage = Mathf.Min(currentPage + 1, (numPictures-1) / NumButtons);
         UpdateLevels();
     }
 
@@ -80,37 +80,37 @@ public class PNL_ColourItSelect : MonoBehaviour
     {
         // The page size can grow with the aspect, so the page is kept within the last one.
         currentPage = Mathf.Min(currentPage, (ColourIt.Inst.colouringPaths.Count - 1) / NumButtons);
-        int startPage = currentPage * NumButtons;
-        int numPages = ColourIt.Inst.colouringPaths.Count;
+        int firstPicture = currentPage * NumButtons;
+        int numPictures = ColourIt.Inst.colouringPaths.Count;
 
         // The label shows a 1-based range clamped to the last picture, for example "21-25".
-        levelText.SetSubstituteStrings(new string[] {string.Format("{0}-{1}", startPage+1, Mathf.Min(startPage + NumButtons, numPages))}, true);
+        levelText.SetSubstituteStrings(new string[] {string.Format("{0}-{1}", firstPicture+1, Mathf.Min(firstPicture + NumButtons, numPictures))}, true);
         
         // Runs over every button made, so those past a page that shrank are hidden too.
-        for (int i = startPage; i < startPage + Mathf.Max(NumButtons, LevelButtonInstances.Count); i++)
+        for (int i = firstPicture; i < firstPicture + Mathf.Max(NumButtons, LevelButtonInstances.Count); i++)
         {
-            if (i < numPages && i < startPage + NumButtons)
+            if (i < numPictures && i < firstPicture + NumButtons)
             {
                 // A new button is only created when the list is exactly one short, which holds
                 // because slots are filled in order from 0.
-                if (i - startPage == LevelButtonInstances.Count)
+                if (i - firstPicture == LevelButtonInstances.Count)
                 {
                     LevelButtonInstances.Add(Instantiate(levelButtonPrefab, levelButtonHolder));
                 }
                 else
                 {
-                    LevelButtonInstances[i - startPage].gameObject.SetActive(true);
+                    LevelButtonInstances[i - firstPicture].gameObject.SetActive(true);
                 }
 
-                LevelButtonInstances[i - startPage].Init(i);
+                LevelButtonInstances[i - firstPicture].Init(i);
             }
-            else if (i - startPage < LevelButtonInstances.Count)
+            else if (i - firstPicture < LevelButtonInstances.Count)
             {
-                LevelButtonInstances[i - startPage].gameObject.SetActive(false);
+                LevelButtonInstances[i - firstPicture].gameObject.SetActive(false);
             }
         }
 
         leftButton.SetActive(currentPage > 0);
-        rightButton.SetActive(currentPage < (numPages-1) / NumButtons);
+        rightButton.SetActive(currentPage < (numPictures-1) / NumButtons);
     }
 }
