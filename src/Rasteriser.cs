@@ -98,48 +98,48 @@ public class Rasteriser
 		sdx = dx > 0 ? 1 : (dx < 0 ? -1 : 0);
 		sdy = dy > 0 ? 1 : (dy < 0 ? -1 : 0);
 		
-		int x, y;
-		int temp, i;
+		int stepX, x;
+		int temp, y;
 		int stepY;
 		
 		odx = Mathf.Abs(dx);
 		ody = Mathf.Abs(dy);
 
-		x = sdx; stepY = 0;
+		stepX = sdx; stepY = 0;
 		
 		if (odx < ody)
         {
 			odx = Mathf.Abs(dy);
 			ody = Mathf.Abs(dx);
-			x = 0; stepY = sdy;
+			stepX = 0; stepY = sdy;
 		}
 		
-		y = p1.x;
-		i = p1.y;
+		x = p1.x;
+		y = p1.y;
 		
 		int counter;				
 		temp = ody/2;
 		for (counter = odx + 1; counter > 0; counter--)		
 		{
-			if ((i >= 0) && (i <= texture.height - 1))		//sprawdzenie czy zachodzi indeks tablicy
+			if ((y >= 0) && (y <= texture.height - 1))		//sprawdzenie czy zachodzi indeks tablicy
 			{
-				if (y < contourX[i, 0])  
-					contourX[i, 0] = y;
-				if (y > contourX[i, 1])
-					contourX[i, 1] = y;
+				if (x < contourX[y, 0])  
+					contourX[y, 0] = x;
+				if (x > contourX[y, 1])
+					contourX[y, 1] = x;
 			}
 			
 			temp += ody;						//przygotowanie następnego pixela			
 			if (temp < odx)
 			{
-				y += x;
-				i += stepY;
+				x += stepX;
+				y += stepY;
 			}
 			else
 			{
 				temp -= odx;
-				y += sdx;
-				i += sdy;
+				x += sdx;
+				y += sdy;
 			}
 		}
 	}
