@@ -98,7 +98,7 @@ public class App : MonoBehaviour
 		// The average is published once per fpsUpdateInterval, not every frame.
 		if (m_timeLeft <= 0f)
 		{
-			float fps = m_accum / (float)m_frames;
+			float fps = m_accum / m_frames;
 			if (FPS != fps)
 			{
 				m_fpsFormat = string.Format("{0:F2} FPS", fps);

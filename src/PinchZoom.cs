@@ -319,7 +319,7 @@ public class PinchZoom : MonoBehaviour
 					if (!oldTouchPositions[0].HasValue) { oldTouchPositions[0] = mousePosition; }
 					// The delta is old minus new, so the camera moves opposite to the drag and the
 					// map follows the finger.
-					Vector2 deltaTouch = (Vector2)oldTouchPositions[0] - (Vector2)mousePosition;
+					Vector2 deltaTouch = (Vector2)oldTouchPositions[0] - mousePosition;
 					Pan(deltaTouch);
 					oldTouchPositions[0] = (mousePosition);
 				}
