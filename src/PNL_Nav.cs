@@ -48,11 +48,11 @@ public class PNL_Nav : MonoBehaviour
     void Update()
     {
         // With no current panel, the free-pen timer button shows whenever the timer is running.
-        var showBatteryTimer = FreePens.Inst.TimerRunning && (!CurrentNavMenuPanel || CurrentNavMenuPanel.showFreePenButton);
-        if (freePenButton.activeSelf != showBatteryTimer)
-            freePenButton.SetActive(showBatteryTimer);
+        var showFreePenButton = FreePens.Inst.TimerRunning && (!CurrentNavMenuPanel || CurrentNavMenuPanel.showFreePenButton);
+        if (freePenButton.activeSelf != showFreePenButton)
+            freePenButton.SetActive(showFreePenButton);
         // The sprite is only reassigned when the current free pen's sprite changes.
-        if (showBatteryTimer && freePenImage.sprite != FreePens.CurrentFreePen.spriteRenderer.sprite)
+        if (showFreePenButton && freePenImage.sprite != FreePens.CurrentFreePen.spriteRenderer.sprite)
             freePenImage.sprite = FreePens.CurrentFreePen.spriteRenderer.sprite;
 
 
