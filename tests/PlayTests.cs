@@ -1,3 +1,4 @@
+using System.Linq;
 using DWTD4;
 using UnityEngine;
 using Xunit;
@@ -116,6 +117,26 @@ public class PlayTests : GameTest
         ReachGoal();
         Assert.Equal(1, Game.Inst.GetStarRating(0, 0, 0));
         Assert.Equal(50, Game.TotalCoins);
+    }
+
+    [Fact]
+    public void LeavingRightAfterADeathEndsOnLevelSelectAndTheRestartNeverRuns()
+    {
+        PlayLevelOne(4);
+        int exceptions = 0;
+        Application.LogCallback count = (c, s, type) => exceptions += type == LogType.Exception ? 1 : 0;
+        Application.logMessageReceived += count;
+
+        Engine.ReportContact(Game.PlayerInstance.GetComponent<Collider2D>(),
+            Game.Inst.CurrentLevelSegment.GetComponentsInChildren<Collider2D>(true).First(c => c.name == "Spikes"));
+        PNL_HUD.Inst.Restart();
+        Wait(3);
+        Application.logMessageReceived -= count;
+
+        Assert.True(Shown(PanelID.LevelSelect));
+        Assert.False(Shown(PanelID.HUD));
+        Assert.Null(Game.Inst.CurrentLevelSegment);
+        Assert.Equal(0, exceptions);
     }
 
     [Fact]

@@ -148,6 +148,7 @@ namespace DWTD4
         public static float LeadUsed => maxLead - leadLeft;
 
         public static DeathCutscene CurrentDeathScene { get; set; }
+        public Coroutine PendingRestart { get; private set; }
 
         public static Dictionary<LocIDs, Pencil> PencilLookup { get; private set; }
         public static bool ScratchieTicketCollected { get; internal set; }
@@ -1049,7 +1050,7 @@ namespace DWTD4
         public void DelayedRestart(float _delay)
         {
             // The extra delay lets the death scene play before the level is reset.
-            StartCoroutine(EdUtils.Delay(_delay + deathSceneRestartDelay, () => SegmentTransition(false, true)));
+            PendingRestart = StartCoroutine(EdUtils.Delay(_delay + deathSceneRestartDelay, () => SegmentTransition(false, true)));
         }
 
         void Update()
