@@ -1,4 +1,3 @@
-using System.Linq;
 using DWTD4;
 using UnityEngine;
 using Xunit;
@@ -7,16 +6,6 @@ public class DeathTests : GameTest
 {
     // Level 3 of a sketchbook holds the boulder, its chain and the breakable crate.
     const int BoulderLevel = 2;
-
-    static Collider2D Part(string name)
-    {
-        return Game.Inst.CurrentLevelSegment.GetComponentsInChildren<Collider2D>(true).First(c => c.name == name);
-    }
-
-    static void Touch(string a, string b, float impulse = 0)
-    {
-        Engine.ReportContact(a == "Player" ? Game.PlayerInstance.GetComponent<Collider2D>() : Part(a), Part(b), impulse);
-    }
 
     // Plays level 1 and starts it with a line in the air.
     void StartLevel(int level = 0)

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using DWTD4;
 using UnityEngine;
 
@@ -46,6 +47,18 @@ public abstract class GameTest : IDisposable
     protected static void Draw(float x0, float x1)
     {
         Draw(x0, -2.4f, x1, -2.4f);
+    }
+
+    // A collider of the current level, by name.
+    protected static Collider2D Part(string name)
+    {
+        return Game.Inst.CurrentLevelSegment.GetComponentsInChildren<Collider2D>(true).First(c => c.name == name);
+    }
+
+    // The physics engine reports that two parts of the level (or the player) touched.
+    protected static void Touch(string a, string b, float impulse = 0)
+    {
+        Engine.ReportContact(a == "Player" ? Game.PlayerInstance.GetComponent<Collider2D>() : Part(a), Part(b), impulse);
     }
 
     // The physics engine reports the player at the goal.

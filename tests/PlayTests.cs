@@ -1,4 +1,3 @@
-using System.Linq;
 using DWTD4;
 using UnityEngine;
 using Xunit;
@@ -127,8 +126,7 @@ public class PlayTests : GameTest
         Application.LogCallback count = (c, s, type) => exceptions += type == LogType.Exception ? 1 : 0;
         Application.logMessageReceived += count;
 
-        Engine.ReportContact(Game.PlayerInstance.GetComponent<Collider2D>(),
-            Game.Inst.CurrentLevelSegment.GetComponentsInChildren<Collider2D>(true).First(c => c.name == "Spikes"));
+        Touch("Player", "Spikes");
         PNL_HUD.Inst.Restart();
         Wait(3);
         Application.logMessageReceived -= count;
