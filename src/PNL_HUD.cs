@@ -162,7 +162,8 @@ public class PNL_HUD : MonoBehaviour
         ClearEraserFtue();
         Fader.Inst.StopAllCoroutines();
         Game.Inst.CurrentLevelSegment?.StopAllCoroutines();
-        Game.Inst.StopCoroutine(Game.Inst.PendingRestart);
+        if (Game.Inst.PendingRestart != null)
+            Game.Inst.StopCoroutine(Game.Inst.PendingRestart);
         Game.LevelStarted = false;
         if (Game.PlayerInstance)
             Game.PlayerInstance.gameObject.SetActive(false);

@@ -36,7 +36,9 @@ namespace UnityEngine
 
         public void StopCoroutine(Coroutine routine)
         {
-            if (routine != null && routine.owner == this)
+            if (routine == null)
+                throw new System.NullReferenceException();
+            if (routine.owner == this)
                 routine.done = true;
         }
 
