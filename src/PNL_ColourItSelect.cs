@@ -78,10 +78,10 @@ public class PNL_ColourItSelect : MonoBehaviour
 
     public void UpdateLevels() 
     {
-        // The page size can grow with the aspect, so the page is kept within the last one.
-        currentPage = Mathf.Min(currentPage, (ColourIt.Inst.colouringPaths.Count - 1) / NumButtons);
-        int firstPicture = currentPage * NumButtons;
         int numPictures = ColourIt.Inst.colouringPaths.Count;
+        // The page size can grow with the aspect, so the page is kept within the last one.
+        currentPage = Mathf.Min(currentPage, (numPictures - 1) / NumButtons);
+        int firstPicture = currentPage * NumButtons;
 
         // The label shows a 1-based range clamped to the last picture, for example "21-25".
         levelText.SetSubstituteStrings(new string[] {string.Format("{0}-{1}", firstPicture+1, Mathf.Min(firstPicture + NumButtons, numPictures))}, true);
