@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -129,20 +128,11 @@ public class ComponentTests : GameTest
         PNL_ColourItSelect.Inst.LevelButtonInstances[0].BtnPlayLevel();
         Wait(0.5f);
         var share = UnityEngine.Object.FindObjectOfType<ShareScreenButton>();
-        var culture = CultureInfo.CurrentCulture;
-        try
+        UnderCultures(() =>
         {
-            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             share.ShareScreenshot();
             Wait(0.5f);
-            CultureInfo.CurrentCulture = new CultureInfo("en-US");
-            share.ShareScreenshot();
-            Wait(0.5f);
-        }
-        finally
-        {
-            CultureInfo.CurrentCulture = culture;
-        }
+        }, "de-DE", "en-US");
 
         Assert.Equal(250, DWTD4.Game.TotalCoins);
         Assert.Equal(2, NativeShare.Shared.Count);

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using DWTD4;
@@ -47,6 +48,25 @@ public abstract class GameTest : IDisposable
     protected static void Draw(float x0, float x1)
     {
         Draw(x0, -2.4f, x1, -2.4f);
+    }
+
+    // Runs the action once under each culture in turn, as when the device's language changes
+    // between runs, then restores the one before.
+    protected static void UnderCultures(Action action, params string[] cultures)
+    {
+        var culture = CultureInfo.CurrentCulture;
+        try
+        {
+            foreach (var name in cultures)
+            {
+                CultureInfo.CurrentCulture = new CultureInfo(name);
+                action();
+            }
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     // A collider of the current level, by name.

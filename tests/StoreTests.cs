@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.Linq;
 using AppicPlay;
 using DWTD4;
@@ -204,19 +203,8 @@ public class StoreTests : GameTest
     {
         Launch();
         PNL_Popups.RateMeShown = true;
-        var culture = CultureInfo.CurrentCulture;
-        try
-        {
-            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-            AdManager.CheckForInterstitial();
-            CultureInfo.CurrentCulture = new CultureInfo("en-US");
-            AdManager.CheckForInterstitial();
-            Wait(1);
-        }
-        finally
-        {
-            CultureInfo.CurrentCulture = culture;
-        }
+        UnderCultures(AdManager.CheckForInterstitial, "de-DE", "en-US");
+        Wait(1);
 
         Assert.DoesNotContain(APSDKHost.Calls, c => c.StartsWith("showInterstitial"));
     }
